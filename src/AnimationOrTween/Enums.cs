@@ -1,0 +1,20 @@
+namespace AnimationOrTween {
+    /// <summary>
+    /// Reverse and Forward are negatives of each other, and Toggle sits at zero.
+    /// </summary>
+    public enum Direction : int {
+        Reverse = -1,
+        Toggle = 0,
+        Forward = 1,
+    }
+    public enum DisableCondition : int {
+        DisableAfterReverse = -1,
+        DoNotDisable = 0,
+        DisableAfterForward = 1,
+    }
+    public enum EnableCondition : int {
+        DoNothing = 0,
+        EnableThenPlay = 1,
+        IgnoreDisabledState = 2,
+    }
+}
