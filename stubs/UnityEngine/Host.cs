@@ -25,14 +25,9 @@ namespace UnityEngine
         // A fresh world: data kept under dataPath, the random numbers seeded.
         public static void Reset(string dataPath, int seed)
         {
-            foreach (var go in World.Objects.ToArray()) World.DestroyNow(go, false);
-            World.Objects.Clear();
-            World.timers.Clear();
-            World.destroys.Clear();
+            World.Clear();
             World.errors.Clear();
             World.pendingLoad = null;
-            Scheduler.Clear();
-            Physics.Clear();
             Physics.ignored.Clear();
             inputQueue.Clear();
             pendingKeys.Clear();

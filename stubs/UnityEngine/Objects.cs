@@ -110,7 +110,7 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(true);
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
             transform.Walk().Where(go => includeInactive || go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToArray();
@@ -153,6 +153,8 @@ namespace UnityEngine
     {
         private bool _enabled = true;
         internal bool awoken, started, live;
+        static long count;
+        internal readonly long seq = ++count;
 
         public bool enabled
         {

@@ -29,8 +29,26 @@ namespace UnityEngine
 
         internal static IEnumerable<Behaviour> Behaviours(GameObject go) => go.components.OfType<Behaviour>();
 
-        internal static IEnumerable<Behaviour> LiveBehaviours() =>
-            Objects.Where(o => !o.destroyed).SelectMany(o => o.components).OfType<Behaviour>().Where(b => b.live && !b.destroyed).ToArray();
+        // Enabled behaviours on active objects, in the order they were created.
+        static List<Behaviour> liveList = new List<Behaviour>();
+        static bool liveDirty;
+
+        static void SetLive(Behaviour b, bool live)
+        {
+            b.live = live;
+            if (live) liveList.Add(b);
+            liveDirty = true;
+        }
+
+        internal static Behaviour[] LiveBehaviours()
+        {
+            if (liveDirty)
+            {
+                liveList = liveList.Where(b => b.live && !b.destroyed).Distinct().OrderBy(b => b.seq).ToList();
+                liveDirty = false;
+            }
+            return liveList.ToArray();
+        }
 
         internal static void Exception(Exception ex, Component c, string where)
         {
@@ -50,7 +68,7 @@ namespace UnityEngine
             }
             if (b.enabled && !b.live && !b.destroyed && b.gameObject.activeInHierarchy)
             {
-                b.live = true;
+                SetLive(b, true);
                 Messages.Send(b, "OnEnable");
             }
         }
@@ -58,7 +76,7 @@ namespace UnityEngine
         static void Sleep(Behaviour b)
         {
             if (!b.live) return;
-            b.live = false;
+            SetLive(b, false);
             if (b is MonoBehaviour mb) Scheduler.StopAll(mb);
             Messages.Send(b, "OnDisable");
         }
@@ -74,7 +92,7 @@ namespace UnityEngine
             if (b.enabled) Wake(b);
             else if (b.live)
             {
-                b.live = false;
+                SetLive(b, false);
                 Messages.Send(b, "OnDisable");
             }
         }
@@ -169,7 +187,7 @@ namespace UnityEngine
                 if (c is Behaviour b)
                 {
                     if (messages) Sleep(b);
-                    else b.live = false;
+                    else SetLive(b, false);
                     if (messages && b.awoken) Messages.Send(b, "OnDestroy");
                 }
                 if (c is MonoBehaviour mb) Scheduler.StopAll(mb);
@@ -179,14 +197,20 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        internal static void LoadNow(int index)
+        internal static void Clear()
         {
             foreach (var go in Objects.ToArray()) DestroyNow(go, false);
             Objects.Clear();
+            liveList.Clear();
             timers.Clear();
             destroys.Clear();
             Scheduler.Clear();
             Physics.Clear();
+        }
+
+        internal static void LoadNow(int index)
+        {
+            Clear();
             loadedLevel = index;
             if (!scenes.TryGetValue(index, out var build))
                 throw new InvalidOperationException("No scene registered for level " + index);

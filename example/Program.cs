@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The start program: does the engine's part for the game's scripts. It builds the scene (level
+/// 0), runs frames at 60 a second of game time, and turns typed commands (from the keyboard or a
+/// file piped in) into the touches, keys and button presses a phone would send.
+/// </summary>
+public static class Program
+{
+    public static int Main()
+    {
+        string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        if (string.IsNullOrEmpty(data))
+            data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "two-car-road");
+        string seed = Environment.GetEnvironmentVariable("GAME_SEED");
+        Host.Reset(data, string.IsNullOrEmpty(seed) ? Environment.TickCount : int.Parse(seed));
+        SceneBuilder.Register();
+        Host.LoadScene(0);
+        Host.Frame();
+        Console.WriteLine("Ready. Commands: wait S | press Component.Method [arg] | tap | swipe left|right | key NAME | show | quit");
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            if (!Run(line)) break;
+        }
+        Host.Quit();
+        return 0;
+    }
+
+    // One command; false for quit.
+    public static bool Run(string line)
+    {
+        string[] parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string arg = parts.Length > 1 ? parts[1].Trim() : null;
+        switch (parts[0].ToLowerInvariant())
+        {
+            case "wait":
+                Host.Run(float.Parse(arg ?? "1", System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "press":
+                Press(arg);
+                Host.Frame();
+                break;
+            case "tap":
+                Host.Tap();
+                Host.Run(0.05f);
+                break;
+            case "swipe":
+                Host.Swipe(arg == "left");
+                Host.Run(0.1f);
+                break;
+            case "key":
+                Host.PressKey(arg);
+                Host.Run(0.05f);
+                break;
+            case "show":
+                foreach (var l in Show.Lines()) Console.WriteLine(l);
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("Unknown command: " + line);
+                break;
+        }
+        return true;
+    }
+
+    // A UI button: calls the public method of the scene's component, as a click would.
+    public static void Press(string target)
+    {
+        string[] parts = (target ?? string.Empty).Split(' ', 2);
+        string[] name = parts[0].Split('.');
+        if (name.Length != 2)
+        {
+            Console.WriteLine("press needs Component.Method");
+            return;
+        }
+        Type type = new[] { typeof(GameController).Assembly, typeof(UnityEngine.Object).Assembly }
+            .Select(a => a.GetType(name[0])).FirstOrDefault(t => t != null);
+        var component = type == null ? null : Host.FindAll(type).FirstOrDefault();
+        if (component == null)
+        {
+            Console.WriteLine("No component " + name[0] + " in the scene");
+            return;
+        }
+        int argCount = parts.Length > 1 ? 1 : 0;
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+            .FirstOrDefault(m => m.Name == name[1] && m.GetParameters().Length == argCount);
+        if (method == null)
+        {
+            Console.WriteLine("No button " + parts[0] + (argCount == 1 ? " with an argument" : string.Empty));
+            return;
+        }
+        object[] args = argCount == 0 ? null : new[] { Convert(parts[1], method.GetParameters()[0].ParameterType) };
+        try
+        {
+            method.Invoke(component, args);
+        }
+        catch (TargetInvocationException ex)
+        {
+            Debug.LogError(ex.InnerException?.GetType().Name + ": " + ex.InnerException?.Message);
+        }
+    }
+
+    static object Convert(string value, Type type)
+    {
+        if (type == typeof(string)) return value;
+        if (type == typeof(bool)) return bool.Parse(value);
+        return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+}
