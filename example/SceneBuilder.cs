@@ -474,7 +474,7 @@ public static class SceneBuilder
         swg.player = center.transform;
         GameObject[] Roadside(string map)
         {
-            var blocks = new GameObject[3];
+            var blocks = new GameObject[6];
             for (int i = 0; i < blocks.Length; i++)
             {
                 blocks[i] = Obj(map + "Block" + i, sideway.transform, active: false);

@@ -276,7 +276,7 @@ public class GameController : MonoBehaviour
             doubleCoinPanel.GetComponentInChildren<Image>().sprite = multiply_Coin_Sprites[multiply_Coin_Choice];
         }
         
-        if (PlayerPrefs.GetInt("UnlockedMode" + mode + 1, 0) == 0)
+        if (PlayerPrefs.GetInt("UnlockedMode" + (mode + 1), 0) == 0)
             if (mode == 0)
             {
                 if (topDistance < FURY_MODE_REQUIRE && travelDistance < FURY_MODE_REQUIRE && travelDistance > 400)
