@@ -21,7 +21,7 @@ public static class Program
         SceneBuilder.Register();
         Host.LoadScene(0);
         Host.Frame();
-        Console.WriteLine("Ready. Commands: wait S | press Component.Method [arg] | tap | swipe left|right | key NAME | show | quit");
+        Console.WriteLine("Ready. Commands: wait S | press Component.Method [arg] | tap | swipe left|right | key NAME | resume | show | quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -58,6 +58,11 @@ public static class Program
             case "key":
                 Host.PressKey(arg);
                 Host.Run(0.05f);
+                break;
+            case "resume":
+                Host.Pause(true);
+                Host.Pause(false);
+                Host.Frame();
                 break;
             case "show":
                 foreach (var l in Show.Lines()) Console.WriteLine(l);
