@@ -106,7 +106,7 @@ public class ShopTests : GameTest
     [Fact]
     public void J15_BuyACarWithSwipeAndSelectForTheNextRun()
     {
-        Save(("Coin", 250));
+        Save(("Coin", 200));
         Press("ChooseCar.Init");
         Assert.True(Shown("CarsScreen"));
         Wait(0.6f);
@@ -116,12 +116,12 @@ public class ShopTests : GameTest
         Wait(0.6f);
         Assert.Equal("200<size=90><sprite=0>", Text("CarPrice"));
         Press("ChooseCar.Select");
-        Assert.Equal(50, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
         Assert.Equal(2, PlayerPrefs.GetInt("CarID"));
         Assert.Equal("", Text("CarPrice"));
         Press("ChooseCar.Select");
         Assert.False(Shown("CarsScreen"));
-        Assert.Equal("50", Text("MenuCoin"));
+        Assert.Equal("0", Text("MenuCoin"));
         Save();
         var cars = Find<ChooseCar>().L_cars;
         Assert.Equal("", Text("CarPrice"));
