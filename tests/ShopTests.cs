@@ -186,7 +186,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J17_DailyRewardAndTimedGiftsCountUpCoins()
+    public void J17_DailyFreeRewardAndTimedGiftsAddCoins()
     {
         Wait(1.5f);
         Assert.True(Shown("GiftPanel"));
@@ -330,7 +330,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J22_QuitEndsTheProgram()
+    public void Quit_EndsTheStartedProgram()
     {
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "example.dll"))
         {
