@@ -63,6 +63,7 @@ public class ModeTests : GameTest
         Wait(10);
         Assert.Equal(90, Obj("Main Camera").transform.eulerAngles.y, 1f);
         Assert.False(EyeInTheSkyMode.isReverve);
+        Assert.Empty(Find<EyeInTheSkyMode>().audio.played);
     }
 
     [Fact]
@@ -153,6 +154,7 @@ public class ModeTests : GameTest
         Launch();
         var music = Find<Music>();
         var sm = Find<SoundManagement>();
+        Assert.Contains(music.audio.clip, music.clips[7..10]);
         StartRun();
         Assert.Equal(music.clips[0], music.audio.clip);
         Autopilot.Drive(8, () => Dist > 160);
