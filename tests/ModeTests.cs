@@ -36,14 +36,17 @@ public class ModeTests : GameTest
         Play(3);
         StartRun();
         var cam = Obj("Main Camera").transform;
+        float t0 = Time.time;
         Autopilot.Drive(3);
         Assert.Equal(43, Pc.moveSpeed);
         Autopilot.Drive(8, () => Text("Countdown") == "3");
+        Assert.Equal(5, Time.time - t0, 0.2f);
         Assert.Contains(Find<EyeInTheSkyMode>().beep, Find<EyeInTheSkyMode>().audio.played);
         Autopilot.Drive(3, () => Text("Countdown") == "1");
         Assert.Equal(90, cam.eulerAngles.y, 1f);
         Autopilot.Drive(3, () => EyeInTheSkyMode.isReverve);
         Assert.Equal(270, cam.eulerAngles.y, 1.5f);
+        Assert.Equal(8.3f, Time.time - t0, 0.3f);
         Assert.Equal("", Text("Countdown"));
         // Upside down, the left half of the screen steers the right car.
         var left = Obj("LeftCar").transform; var right = Obj("RightCar").transform;
@@ -79,6 +82,12 @@ public class ModeTests : GameTest
         Assert.False(Hidden(Obj("LeftCar")));
         Autopilot.Drive(2);
         Assert.True(Hidden(Obj("LeftCar")) && Hidden(Obj("RightCar")));
+        // Once the run ends, the hidden traffic still on the road shows itself.
+        var hiddenCars = Host.FindAll<AIController2>().Where(a => a.gameObject.activeInHierarchy && Hidden(a.gameObject)).ToList();
+        Crash();
+        hiddenCars.RemoveAll(a => !a.gameObject.activeSelf);
+        Assert.NotEmpty(hiddenCars);
+        Assert.All(hiddenCars, a => Assert.False(Hidden(a.gameObject)));
         // Mode 5's obstacles never come in another mode.
         var pool = Obj("Blocks2Pool").transform;
         Assert.Equal(5, pool.childCount);
