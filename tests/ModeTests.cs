@@ -47,6 +47,7 @@ public class ModeTests : GameTest
         Autopilot.Drive(3, () => EyeInTheSkyMode.isReverve);
         Assert.Equal(270, cam.eulerAngles.y, 1.5f);
         Assert.Equal(8.3f, Time.time - t0, 0.3f);
+        Assert.Equal(1, Time.timeScale);
         Assert.Equal("", Text("Countdown"));
         // Upside down, the left half of the screen steers the right car.
         var left = Obj("LeftCar").transform; var right = Obj("RightCar").transform;
@@ -55,6 +56,18 @@ public class ModeTests : GameTest
         Wait(0.5f);
         Assert.Equal(lz, left.position.z, 0.5f);
         Assert.NotEqual(rz, right.position.z, 2f);
+    }
+
+    [Fact]
+    public void J14_EyeInTheSkyTutorialFlipsInSlowMotion()
+    {
+        PlayerPrefs.SetInt("Mode", 3);
+        PlayerPrefs.SetInt("UnlockedMode3", 1);
+        Launch();
+        StartRun();
+        Autopilot.Drive(12, () => Text("Countdown") == "1");
+        Autopilot.Drive(3, () => Obj("Main Camera").transform.eulerAngles.y > 91);
+        Assert.InRange(Time.timeScale, 0.25f, 0.3f);
     }
 
     [Fact]
