@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,12 +9,12 @@ using Xunit;
 public class ModeTests : GameTest
 {
     // A returning player's save in that mode (eye-in-the-sky tutorial already seen), then a launch.
-    void Play(int mode, int seed = 7)
+    void Play(int mode)
     {
         PlayerPrefs.SetInt("Mode", mode);
         PlayerPrefs.SetInt("UnlockedMode" + mode, 1);
         PlayerPrefs.SetInt("EITSCount", 3);
-        Launch(seed);
+        Launch();
     }
 
     static PlayerController Pc => Find<PlayerController>();
