@@ -269,10 +269,12 @@ public static class SceneBuilder
         var coinIcon = Img("CoinIcon", result.transform);
         var continuePanel = Panel("ContinuePanel", result.transform);
         Text("ContinueLabel", continuePanel.transform, "Watch an ad to continue");
-        var doubleCoin = Panel("DoubleCoinPanel", result.transform);
+        // ShowResult reads these two before it shows the result, so they hang on the HUD a screen
+        // aside: the HUD's move aside at the result brings them on screen.
+        var doubleCoin = Obj("DoubleCoinPanel", hud.transform, x: -10000);
         Img("Multiply", doubleCoin.transform);
         Text("DoubleCoinLabel", doubleCoin.transform, "Watch an ad to multiply your coins");
-        var notify = Panel("NotifyPanel", result.transform, false);
+        var notify = Obj("NotifyPanel", hud.transform, x: -10000, active: false);
         Text("NotifyText", notify.transform);
         var restart = Panel("RestartButton", result.transform);
         var gameModes = Panel("GameModes", result.transform);
