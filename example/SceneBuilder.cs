@@ -540,6 +540,8 @@ public static class SceneBuilder
             var ai = Add<AIController2>(go);
             Set(ai, "moveSpeed", speed);
             ai.rb = Body(go, true);
+            // A car's weight: the dash's push throws it a hop, and it explodes as it lands.
+            ai.rb.mass = 10;
             ai.bc = Box(go, length, 1, 2);
             if (withAudio)
             {
