@@ -273,7 +273,7 @@ public class GameController : MonoBehaviour
         else
         {
             multiply_Coin_Choice = UnityEngine.Random.Range(0, 3);
-            doubleCoinPanel.GetComponentInChildren<Image>().sprite = multiply_Coin_Sprites[multiply_Coin_Choice];
+            doubleCoinPanel.GetComponentInChildren<Image>(true).sprite = multiply_Coin_Sprites[multiply_Coin_Choice];
         }
         
         if (PlayerPrefs.GetInt("UnlockedMode" + (mode + 1), 0) == 0)
