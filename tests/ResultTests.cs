@@ -100,7 +100,7 @@ public class ResultTests : GameTest
         Assert.True(earned > 0);
         Assert.True(Shown("DoubleCoinLabel"));
         int times = Array.IndexOf(GC.multiply_Coin_Sprites, Obj("Multiply").GetComponent<Image>().sprite) + 2;
-        Press("Extension.ShowRewardedVideoAd Double");
+        Press("UnityAds.ShowRewardedAd Double");
         Wait(earned * times / 60f + 1);
         Assert.False(Shown("DoubleCoinPanel"));
         Assert.Equal(saved + earned * times, PlayerPrefs.GetInt("Coin"));
