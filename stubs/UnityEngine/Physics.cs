@@ -36,7 +36,11 @@ namespace UnityEngine
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
-        public void MovePosition(Vector3 p) => moveTo = p;
+        // A body on an inactive object is out of the simulation: a move asked of it is dropped.
+        public void MovePosition(Vector3 p)
+        {
+            if (gameObject.activeInHierarchy) moveTo = p;
+        }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
