@@ -12,6 +12,7 @@ namespace UnityEngine
         public Shader shader;
         public Material() { }
         public Material(string name) { this.name = name; }
+        public Material(Material source) { name = source.name + " (Instance)"; color = source.color; shader = source.shader; }
     }
 
     public class Shader : Object { }
@@ -44,7 +45,21 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material;
+        public Material sharedMaterial;
+        [System.NonSerialized] bool own;
+
+        // The renderer's own copy: a clone of the shared material made on first use, so that
+        // changing it (a fade) changes this object only, not its clones.
+        public Material material
+        {
+            get
+            {
+                if (!own && sharedMaterial != null) sharedMaterial = new Material(sharedMaterial);
+                own = true;
+                return sharedMaterial;
+            }
+            set { sharedMaterial = value; own = true; }
+        }
     }
 
     public class MeshRenderer : Renderer { }
