@@ -183,6 +183,7 @@ public static class SceneBuilder
         pc.L_Dash2 = Particles("L_Dash2", left.rb.transform);
         pc.R_Dash2 = Particles("R_Dash2", right.rb.transform);
         pc.blowFX = Particles("BlowFX", prefabs);
+        Add<DestroyByDistance>(pc.blowFX.gameObject);
         var smokePrefab = Obj("Smoke", prefabs);
         Add<DestroyBySecond>(smokePrefab);
         Add<MeshRenderer>(smokePrefab).material = Mat("Smoke");
