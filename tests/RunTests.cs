@@ -1,0 +1,334 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RunTests : GameTest
+{
+    static PlayerController Pc => Find<PlayerController>();
+    static GameController Gc => Find<GameController>();
+    static BlockGenerator Bg => Find<BlockGenerator>();
+    static SoundManagement Sm => Find<SoundManagement>();
+    static float Metres => Prefab.Instance.player.localPosition.x;
+    static Transform Cam => Obj("Main Camera").transform;
+
+    // What the generator placed, in order: side (1 left, -1 right), object, lane (0 between).
+    readonly List<(int side, GameObject go, int lane, string pool)> spawns = new List<(int, GameObject, int, string)>();
+    readonly Dictionary<GameObject, float> seen = new Dictionary<GameObject, float>();
+
+    void Watch()
+    {
+        foreach (var pool in new[] { "CarsPool", "BlocksPool", "ItemsPool" })
+            foreach (Transform t in Obj(pool).transform) Note(t.gameObject, pool);
+        Note(Bg.L_GasCan, "Gas");
+        Note(Bg.R_GasCan, "Gas");
+    }
+
+    void Note(GameObject go, string pool)
+    {
+        float x = go.transform.position.x;
+        bool fresh = go.activeInHierarchy && (!seen.TryGetValue(go, out var last) || x > last + 30);
+        if (fresh)
+        {
+            float z = go.transform.position.z;
+            int side = z > 0 || z == 0 && go.transform.eulerAngles.y > 90 ? 1 : -1;
+            spawns.Add((side, go, (int)Math.Round(z), pool));
+        }
+        if (go.activeInHierarchy) seen[go] = x; else seen.Remove(go);
+    }
+
+    // Plays safely (Autopilot) until the distance, watching spawns and calling each frame.
+    void DriveTo(float metres, Action each = null)
+    {
+        for (int i = 0; i < 60 * 200 && Metres < metres && !Pc.isDead; i++)
+        {
+            Autopilot.Drive(1f / 60);
+            Watch();
+            each?.Invoke();
+        }
+        Assert.False(Pc.isDead);
+    }
+
+    static void Until(Func<bool> done, float seconds = 20)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) Host.Frame();
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void J2_StartDrivesBothCarsCountsMeterShowsClockQuestsAndIntro()
+    {
+        StartRun();
+        Assert.Equal(1, PlayerPrefs.GetInt("PlayCount"));
+        Assert.True(Shown("QuestPanel"));
+        Assert.True(Shown("TouchToSkip"));
+        Wait(1);
+        Assert.True(Time.timeScale < 1);
+        Host.Tap();
+        Wait(1.5f);
+        Assert.False(Shown("TouchToSkip"));
+        Assert.False(Shown("QuestPanel"));
+        Assert.Equal(1f, Time.timeScale);
+        Autopilot.Drive(2);
+        Assert.Equal("45 km/h", Text("Speed"));
+        float left = Show.Car(true).position.x, right = Show.Car(false).position.x;
+        Assert.True(left > 30 && Math.Abs(left - right) < 1);
+        Assert.Matches("^[0-9]+m$", Text("DistanceMeter"));
+        Assert.InRange(int.Parse(Text("DistanceMeter").TrimEnd('m')), (int)Metres - 3, (int)Metres);
+    }
+
+    [Fact]
+    public void J3_EachPressSwapsThatCarsLaneAndHoldsIt()
+    {
+        StartRun();
+        Wait(1);
+        Assert.Equal(3, Show.Car(true).position.z, 0.3);
+        Assert.Equal(-3, Show.Car(false).position.z, 0.3);
+        Press("PlayerController.LeftDown");
+        Wait(2);
+        Assert.Equal(8, Show.Car(true).position.z, 0.3);
+        Assert.Equal(-3, Show.Car(false).position.z, 0.3);
+        Press("PlayerController.RightDown");
+        Press("PlayerController.LeftDown");
+        Wait(2);
+        Assert.Equal(3, Show.Car(true).position.z, 0.3);
+        Assert.Equal(-8, Show.Car(false).position.z, 0.3);
+    }
+
+    [Fact]
+    public void J4_TrafficKeepsComingFromPoolsMovesChangesLanesAndStepsUp()
+    {
+        Launch(1);
+        StartRun();
+        int blocks = Host.Objects.Count(o => o.CompareTag("Block"));
+        bool aheadBoth = true, laneChange = false, moved = false;
+        var car = Obj("CarsPool").transform.GetChild(0);
+        DriveTo(1200, () =>
+        {
+            if (Time.frameCount % 60 == 0 && Metres > 100) aheadBoth &= new[] { true, false }.All(l => Show.Ahead(l).Any(a => a.tag == "Block"));
+            foreach (Transform c in Obj("CarsPool").transform)
+                laneChange |= c.gameObject.activeSelf && Math.Abs(c.position.z) % 5 > 0.5f && Math.Abs(c.position.z) % 5 < 2.5f;
+        });
+        Assert.True(aheadBoth);
+        Assert.True(laneChange);
+        Assert.Equal(blocks, Host.Objects.Count(o => o.CompareTag("Block")));
+        var cars = spawns.Where(s => s.pool == "CarsPool").ToList();
+        Assert.True(cars.Count > 3 * cars.Select(s => s.go).Distinct().Count());
+        Assert.InRange(Pc.moveSpeed, 50, 54);
+        Assert.Equal(15, Gc.changeLaneRate);
+    }
+
+    [Fact]
+    public void J5_CrashShowsResultAndSavesTopAndCoins()
+    {
+        StartRun();
+        Until(() => Pc.isDead);
+        Assert.Contains(Sm.clips[1], Sm.player.played);
+        Until(() => Shown("ResultScene"), 3);
+        int d = (int)Metres;
+        Assert.Equal(d + "m", Text("ResultDistance"));
+        Assert.Equal(d + "m", Text("ResultTop"));
+        Assert.Equal(Gc.totalCoin.ToString(), Text("EarnedCoin"));
+        Assert.Equal(d, PlayerPrefs.GetInt("Top0"));
+        Assert.True(Gc.totalCoin > 0);
+        Assert.Equal(Gc.totalCoin, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(Find<Music>().clips[11], Find<Music>().audio.clip);
+    }
+
+    [Fact]
+    public void J6_CollectedCanGoesAndComesBackMissedCanEndsOutOfGas()
+    {
+        StartRun();
+        var can = Bg.R_GasCan;
+        Until(() => Sm.item.played.Contains(Sm.clips[5]));
+        float x = can.transform.position.x;
+        Assert.True(can.activeSelf);
+        Wait(0.6f);
+        Assert.False(can.activeSelf);
+        Until(() => can.activeSelf && can.transform.position.x > x + 20, 3);
+
+        Launch(7);
+        StartRun();
+        Until(() => Pc.isDead);
+        Assert.Contains(Sm.clips[2], Sm.player.played);
+        Assert.DoesNotContain(Sm.clips[1], Sm.player.played);
+        Until(() => Shown("ResultScene"), 3);
+    }
+
+    [Fact]
+    public void J7_CoinsBoxesNitroAndSlowDownPickups()
+    {
+        Launch(1);
+        StartRun();
+        var gains = new HashSet<int>();
+        int coins = 0;
+        float low = 99, high = 0;
+        DriveTo(1300, () =>
+        {
+            if (Gc.totalCoin != coins) gains.Add(Gc.totalCoin - coins);
+            if (Gc.totalCoin - coins == 10)
+            {
+                Assert.Equal("+ 10", Text("Message"));
+                Wait(0.5f);
+                Assert.Equal(10, Host.Objects.Count(o => o.name == "BoxCoin(Clone)" && o.activeSelf));
+            }
+            coins = Gc.totalCoin;
+            if (Metres < 500) low = Math.Min(low, Pc.moveSpeed);
+            else high = Math.Max(high, Pc.moveSpeed);
+        });
+        Assert.Equal(new[] { 1, 5, 10 }, gains.OrderBy(g => g));
+        Assert.Equal(coins.ToString(), Text("CoinText"));
+        Assert.Equal(43, low);
+        Assert.Equal(59, high);
+        Assert.InRange(Pc.moveSpeed, 51, 54);
+    }
+
+    [Fact]
+    public void J29_CameraTweensToRoadViewFollowsAndShakesOnCrash()
+    {
+        Assert.Equal(new Vector3(-40, 12, 18), Cam.position);
+        StartRun();
+        Until(() => !Cam.GetComponent<TweenPosition>().enabled, 5);
+        Assert.Equal(32.99f, Cam.position.y, 0.01);
+        Assert.Equal(-5.78f, Cam.position.z, 0.01);
+        Assert.Equal(43.24f, Cam.eulerAngles.x, 0.1);
+        Until(() => Metres > 60);
+        float gap = Cam.position.x - Metres;
+        Until(() => Metres > 100, 5);
+        Assert.InRange(Cam.position.x - Metres - gap, -1.5f, 1.5f);
+        Until(() => Pc.isDead);
+        bool shook = false;
+        for (int i = 0; i < 20; i++) { Host.Frame(); shook |= Math.Abs(Cam.position.y - 32.99f) > 0.01f; }
+        Assert.True(shook);
+        Wait(4);
+        Assert.Equal(32.99f, Cam.position.y, 0.15);
+    }
+
+    [Fact]
+    public void J30_RoadsideMilestonesTopMarkerAndEffects()
+    {
+        PlayerPrefs.SetInt("Top0", 500);
+        Launch(1);
+        Assert.Equal("Top 500M", Obj("TopSign").GetComponent<TMPro.TextMeshPro>().text);
+        Assert.Equal(500, Obj("TopDistance").transform.position.x);
+        StartRun();
+        Autopilot.Drive(3);
+        var puff = Host.Objects.Last(o => o.name == "Smoke(Clone)");
+        float small = puff.transform.localScale.x;
+        var mat = puff.GetComponent<MeshRenderer>().material;
+        Autopilot.Drive(0.35f);
+        Assert.True(puff.transform.localScale.x > small);
+        Assert.InRange(mat.color.a, 0.3f, 0.7f);
+        Autopilot.Drive(0.5f);
+        Assert.False(puff.activeSelf);
+        DriveTo(1400);
+        Autopilot.Drive(3);
+        Assert.Equal("2222m", Obj("MileSign").GetComponent<TMPro.TextMeshPro>().text);
+        Assert.Equal(2222, Obj("MileStone").transform.position.x);
+        var side = Obj("SideWay").GetComponentsInChildren<Destroy>(false).Select(d => d.transform.position.x).ToList();
+        Assert.Contains(side, x => x > Metres - 17);
+        Assert.All(side, x => Assert.True(x > Metres - 260));
+    }
+
+    [Fact]
+    public void GasRule_AnEmptySideGetsItsCanNextUnlessInvincible()
+    {
+        Launch(1);
+        StartRun();
+        var cans = new[] { Bg.L_GasCan, Bg.R_GasCan };
+        bool[] empty = { false, false };
+        int seenCount = 0, refills = 0, dashSpawns = 0;
+        Action check = () =>
+        {
+            foreach (var s in spawns.Skip(seenCount))
+            {
+                if (Pc.invinsible) { dashSpawns++; Assert.DoesNotContain(s.go, cans); }
+                else if (empty[s.side == 1 ? 0 : 1]) { refills++; Assert.Equal(cans[s.side == 1 ? 0 : 1], s.go); }
+            }
+            seenCount = spawns.Count;
+            empty = cans.Select(c => !c.activeSelf).ToArray();
+        };
+        DriveTo(500, check);
+        Until(() => Pc.isDead);
+        Until(() => Shown("ResultScene"), 3);
+        Press("Extension.ShowRewardedVideoAd Continue");
+        Until(() => Pc.invinsible, 2);
+        Wait(0.1f);
+        Assert.All(cans, c => Assert.False(c.activeSelf));
+        Assert.Equal(2, Host.Objects.Count(o => o.name == "BlowFX(Clone)"));
+        DriveTo(Metres + 500, check);
+        Assert.False(Pc.invinsible);
+        Assert.True(refills >= 6 && dashSpawns >= 4, refills + " " + dashSpawns);
+        Assert.Empty(Host.Objects.Where(o => o.name == "BlowFX(Clone)"));
+    }
+
+    [Fact]
+    public void LaneRule_NextSpawnAvoidsTheStoredLaneAndFullPoolsFallBackToItems()
+    {
+        Launch(1);
+        StartRun();
+        int seenCount = 0, items = 0;
+        static bool Full(string pool) => Obj(pool).transform.Cast<Transform>().All(t => t.gameObject.activeSelf);
+        DriveTo(1000, () =>
+        {
+            foreach (var s in spawns.Skip(seenCount).Where(s => s.pool == "ItemsPool"))
+            {
+                items++;
+                Assert.True(Full("CarsPool") || Full("BlocksPool"));
+            }
+            seenCount = spawns.Count;
+        });
+        Assert.True(items > 3);
+        int pairs = 0, repeats = 0;
+        foreach (int side in new[] { 1, -1 })
+        {
+            var mine = spawns.Where(s => s.side == side).ToList();
+            for (int i = 1; i < mine.Count; i++)
+            {
+                var prev = mine[i - 1];
+                // An item or a can leaves the other lane stored, so the next spawn shares its lane.
+                int stored = prev.pool == "ItemsPool" || prev.pool == "Gas" ? (Math.Abs(prev.lane) == 3 ? 8 : 3) * side : prev.lane;
+                pairs++;
+                if (mine[i].lane == stored) repeats++;
+            }
+        }
+        Assert.True(pairs > 40);
+        Assert.True(repeats <= 1, repeats + " of " + pairs);
+    }
+
+    [Fact]
+    public void NitroRule_BoardsChangeSpeedByTheModeTableAndPhaseThenReturn()
+    {
+        PlayerPrefs.SetInt("Mode", 2);
+        Launch(1);
+        StartRun();
+        var boards = Find<DashBoard>().boards;
+        var events = new List<(int phase, int type, float change, float back, int at)>();
+        bool was = false;
+        float before = 0, peak = 0;
+        int type = 0, at = 0;
+        DriveTo(6800, () =>
+        {
+            if (Gc.speedingUp && !was)
+            {
+                before = peak = Pc.moveSpeed;
+                type = Array.FindIndex(boards, b => b.activeInHierarchy);
+                at = (int)Metres;
+            }
+            if (Math.Abs(Pc.moveSpeed - before) > Math.Abs(peak - before)) peak = Pc.moveSpeed;
+            if (!Gc.speedingUp && was) events.Add((Math.Min(at / 1111, 3), type, peak - before, Pc.moveSpeed - before, at));
+            was = Gc.speedingUp;
+        });
+        Until(() => !Gc.speedingUp, 6);
+        if (was) events.Add((3, type, peak - before, Pc.moveSpeed - before, at));
+        Assert.Equal(new[] { 0, 0, 1, 2, 2, 3, 3 }, events.Select(e => e.phase));
+        Assert.Contains(events, e => e.at > 4444);
+        foreach (var e in events)
+        {
+            Assert.Equal(GameController.nitro_DM[e.phase, e.type], e.change);
+            Assert.InRange(e.back, 0, 2);
+        }
+        Assert.Equal(new[] { 0, 1, 2, 3 }, events.Select(e => e.type).Distinct().OrderBy(t => t));
+    }
+}
