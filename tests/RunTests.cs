@@ -38,8 +38,8 @@ public class RunTests : GameTest
         if (go.activeInHierarchy) seen[go] = x; else seen.Remove(go);
     }
 
-    // Each speed boost seen: board type, phase, speed change at its extreme and after its end.
-    readonly List<(int type, int phase, float change, float back)> boosts = new List<(int, int, float, float)>();
+    // Each speed boost seen: board type, phase and the speed change at its extreme.
+    readonly List<(int type, int phase, float change)> boosts = new List<(int, int, float)>();
     bool boosting;
     float before, peak;
     int type, phase;
@@ -53,7 +53,7 @@ public class RunTests : GameTest
             phase = Math.Min((int)Metres / 1111, 3);
         }
         if (Math.Abs(Pc.moveSpeed - before) > Math.Abs(peak - before)) peak = Pc.moveSpeed;
-        if (!Gc.speedingUp && boosting) boosts.Add((type, phase, peak - before, Pc.moveSpeed - before));
+        if (!Gc.speedingUp && boosting) boosts.Add((type, phase, peak - before));
         boosting = Gc.speedingUp;
     }
 
@@ -121,8 +121,7 @@ public class RunTests : GameTest
         Launch(23);
         StartRun();
         int blocks = Host.Objects.Count(o => o.CompareTag("Block"));
-        bool aheadBoth = true, laneChange = false, moved = false;
-        var car = Obj("CarsPool").transform.GetChild(0);
+        bool aheadBoth = true, laneChange = false;
         DriveTo(600, () =>
         {
             if (Time.frameCount % 60 == 0 && Metres > 100) aheadBoth &= new[] { true, false }.All(l => Show.Ahead(l).Any(a => a.tag == "Block"));
@@ -270,7 +269,7 @@ public class RunTests : GameTest
         Assert.Equal(2, Host.Objects.Count(o => o.name == "BlowFX(Clone)"));
         for (int i = 0; i < 150; i++) { Autopilot.Drive(1f / 60); Watch(); check(); }
         Assert.True(refills >= 4 && dashSpawns >= 2, refills + " " + dashSpawns);
-        Assert.Empty(Host.Objects.Where(o => o.name == "BlowFX(Clone)"));
+        Assert.DoesNotContain(Host.Objects, o => o.name == "BlowFX(Clone)");
     }
 
     [Fact]
@@ -308,7 +307,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void NitroRule_BoardsChangeSpeedByTheModeTableThenReturn()
+    public void NitroRule_BoardsChangeSpeedByTheModesTable()
     {
         PlayerPrefs.SetInt("Mode", 2);
         Launch(1);
