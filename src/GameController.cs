@@ -282,7 +282,7 @@ public class GameController : MonoBehaviour
                 if (topDistance < FURY_MODE_REQUIRE && travelDistance < FURY_MODE_REQUIRE && travelDistance > 400)
                 {
                     notifyPanel.SetActive(true);
-                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>(true).text = (FURY_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
+                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>().text = (FURY_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
                 }
             }
             else if (mode == 1)
@@ -290,7 +290,7 @@ public class GameController : MonoBehaviour
                 if (topDistance < DARK_MODE_REQUIRE && travelDistance < DARK_MODE_REQUIRE && travelDistance > 400)
                 {
                     notifyPanel.SetActive(true);
-                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>(true).text = (DARK_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
+                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>().text = (DARK_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
                 }
             }
             else if (mode == 2)
@@ -298,7 +298,7 @@ public class GameController : MonoBehaviour
                 if (topDistance < EYE_MODE_REQUIRE && travelDistance < EYE_MODE_REQUIRE && travelDistance > 400)
                 {
                     notifyPanel.SetActive(true);
-                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>(true).text = (EYE_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
+                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>().text = (EYE_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
                 }
             }
             else if ((mode == 3))
@@ -306,7 +306,7 @@ public class GameController : MonoBehaviour
                 if (topDistance < INVISIBLE_MODE_REQUIRE && travelDistance < INVISIBLE_MODE_REQUIRE && travelDistance > 400)
                 {
                     notifyPanel.SetActive(true);
-                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>(true).text = (INVISIBLE_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
+                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>().text = (INVISIBLE_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
                 }
             }
             else if ((mode == 4))
@@ -314,7 +314,7 @@ public class GameController : MonoBehaviour
                 if (topDistance < TITE_MODE_REQUIRE && travelDistance < TITE_MODE_REQUIRE && travelDistance > 400)
                 {
                     notifyPanel.SetActive(true);
-                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>(true).text = (TITE_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
+                    notifyPanel.GetComponentInChildren<TextMeshProUGUI>().text = (TITE_MODE_REQUIRE - travelDistance) + " more to unlock new mode";
                 }
             }
         

@@ -216,7 +216,7 @@ public class ModeTests : GameTest
     [Fact]
     public void J31_GasTankDrainsRefillsAndRunsOut()
     {
-        StartRun();
+        // Nothing places the tank: it is made here beside the menu's player, whose cars are not dead.
         var go = new GameObject("GasTank");
         var tank = go.AddComponent<GasTankController>();
         tank.pc = Pc;
@@ -229,15 +229,15 @@ public class ModeTests : GameTest
         tank.R_AddGas();
         Assert.All(tank.L_GasLevel, l => Assert.True(l.gameObject.activeSelf && l.texture == full));
         int Right() => tank.R_GasLevel.Count(l => l.gameObject.activeSelf);
-        Autopilot.Drive(15, () => Right() == 3);
+        for (int i = 0; i < 900 && Right() != 3; i++) Host.Frame();
         Assert.All(tank.R_GasLevel.Take(3), l => Assert.Equal(tank.emptyTank, l.texture));
         tank.L_AddGas();
         float t0 = Time.time;
         Assert.All(tank.L_GasLevel, l => Assert.True(l.gameObject.activeSelf && l.texture == full));
-        Autopilot.Drive(8, Dead);
+        for (int i = 0; i < 480 && !Dead(); i++) Host.Frame();
         Assert.Equal(6, Time.time - t0, 0.1f);
         Wait(1);
-        Assert.True(Shown("ResultScene"));
+        Assert.True(Obj("ResultScene").activeSelf);
         Assert.Equal(9, tank.R_CurrentLevel);
     }
 

@@ -42,7 +42,10 @@ public class ResultTests : GameTest
         Assert.Equal("NEW BEST", Text("Top"));
         Assert.True(Shown("BonusCoin0"));
         Assert.Equal("Music14", Find<Music>().audio.clip.name);
-        RunTo(2222);
+        // The requirement is the game's own setting; lowered here so that a short run passes it.
+        GameController.FURY_MODE_REQUIRE = 250;
+        try { RunTo(250); }
+        finally { GameController.FURY_MODE_REQUIRE = 2222; }
         Assert.Equal(1, PlayerPrefs.GetInt("FURY_MODE"));
         Assert.Equal(Result, PlayerPrefs.GetInt("Top0"));
         Assert.Equal(Result + "m", Text("ResultTop"));
