@@ -150,7 +150,7 @@ namespace UnityEngine
                     PushOut(rb, amin, amax, bmin, bmax);
                 }
 
-            var now = new HashSet<(Collider, Collider)>();
+            var now = new List<(Collider, Collider)>();
             var bounds = all.ToDictionary(x => x.c, x => x.c.Bounds());
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
@@ -162,8 +162,9 @@ namespace UnityEngine
                     if (!trigger && !Moving(arb) && !Moving(brb)) continue;
                     if (Overlap(bounds[a], bounds[b])) now.Add((a, b));
                 }
+            // In the order of the colliders, so that a run repeats.
             var begun = now.Where(p => !touching.Contains(p)).ToArray();
-            touching = now;
+            touching = now.ToHashSet();
             foreach (var (a, b) in begun)
             {
                 if (a.destroyed || b.destroyed) continue;
