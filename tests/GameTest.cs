@@ -61,6 +61,16 @@ public abstract class GameTest : IDisposable
 }
 
 /// <summary>
+/// A store that takes payment, for tests only: the store stand-in always answers unpaid.
+/// </summary>
+public sealed class PaidStore : UnityEngine.Purchasing.IStoreController
+{
+    public void InitiatePurchase(string id) =>
+        Purchaser.Instance.ProcessPurchase(new UnityEngine.Purchasing.PurchaseEventArgs(
+            new UnityEngine.Purchasing.Product(new UnityEngine.Purchasing.ProductDefinition(id, UnityEngine.Purchasing.ProductType.Consumable))));
+}
+
+/// <summary>
 /// Plays a run as a player would: watches the road ahead of each car (what `show` lists) and
 /// presses LeftDown or RightDown to pick up gas cans and to miss cars and blocks.
 /// </summary>

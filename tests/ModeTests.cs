@@ -148,12 +148,6 @@ public class ModeTests : GameTest
     }
 
     // A store that takes the money: only tests may make a purchase succeed.
-    sealed class PaidStore : IStoreController
-    {
-        public void InitiatePurchase(string id) =>
-            Purchaser.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition(id, ProductType.NonConsumable))));
-    }
-
     [Fact]
     public void J27_AdsPurchasesAndUnlocksAreRecorded()
     {

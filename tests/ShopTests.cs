@@ -21,12 +21,6 @@ public class ShopTests : GameTest
     static bool AnyShown(string prefix) => Host.Objects.Any(o => o.name.StartsWith(prefix) && o.activeInHierarchy);
 
     // The store stand-in answers unpaid; this one, for tests only, pays every purchase.
-    class PaidStore : IStoreController
-    {
-        public void InitiatePurchase(string id) =>
-            Purchaser.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(new ProductDefinition(id, ProductType.Consumable))));
-    }
-
     [Fact]
     public void J13_ModeSelectorShowsModesAndSelectSetsUpDarkMode()
     {
