@@ -35,17 +35,19 @@ public class ResultTests : GameTest
     public void J8_NewBestWithCoinTrailThenNextModeUnlockedPopsUpAndIsSelected()
     {
         PlayerPrefs.SetInt("Top0", 150);
-        Launch(1);
+        Launch(13);
         StartRun();
         Assert.Equal("Top 150m", Text("Top"));
         Autopilot.Drive(30, () => Metres > 155);
         Assert.Equal("NEW BEST", Text("Top"));
         Assert.True(Shown("BonusCoin0"));
         Assert.Equal("Music14", Find<Music>().audio.clip.name);
-        // The requirement is the game's own setting; lowered here so that a short run passes it.
-        GameController.FURY_MODE_REQUIRE = 250;
-        try { RunTo(250); }
-        finally { GameController.FURY_MODE_REQUIRE = 2222; }
+        // With this seed the run passes 2222 m once it has used its continue.
+        Autopilot.Drive(100, () => Find<PlayerController>().isDead);
+        for (int i = 0; i < 600 && !Shown("ResultScene"); i++) Host.Frame();
+        Press("Extension.ShowRewardedVideoAd Continue");
+        Wait(1);
+        RunTo(2222);
         Assert.Equal(1, PlayerPrefs.GetInt("FURY_MODE"));
         Assert.Equal(Result, PlayerPrefs.GetInt("Top0"));
         Assert.Equal(Result + "m", Text("ResultTop"));
