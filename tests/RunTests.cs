@@ -137,6 +137,25 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void DifficultyRule_RatesStepUpAt1111And2222()
+    {
+        // The run of J8's seed, which passes 2222 m with its one continue.
+        PlayerPrefs.SetInt("Top0", 150);
+        Launch(13);
+        StartRun();
+        Autopilot.Drive(30, () => (int)Metres > 155);
+        Autopilot.Drive(100, () => Pc.isDead);
+        for (int i = 0; i < 600 && !Shown("ResultScene"); i++) Host.Frame();
+        Press("Extension.ShowRewardedVideoAd Continue");
+        Wait(1);
+        Assert.Equal((10, 0, 0, 40), (Gc.changeLaneRate, Gc.changeLaneRate2, Gc.boxRate, Bg.distance_delta));
+        Autopilot.Drive(100, () => Metres >= 1112 || Shown("ResultScene"));
+        Assert.Equal((15, 0, 0, 40), (Gc.changeLaneRate, Gc.changeLaneRate2, Gc.boxRate, Bg.distance_delta));
+        Autopilot.Drive(100, () => Metres >= 2223 || Shown("ResultScene"));
+        Assert.Equal((20, 0, 2, 40), (Gc.changeLaneRate, Gc.changeLaneRate2, Gc.boxRate, Bg.distance_delta));
+    }
+
+    [Fact]
     public void J5_CrashShowsResultAndSavesTopAndCoins()
     {
         StartRun();
