@@ -157,13 +157,9 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        string RawResult { get; }
     }
 
-    public interface IAppRequestResult : IResult
-    {
-        string RequestID { get; }
-    }
+    public interface IAppRequestResult : IResult { }
 
     // No social network: initialising succeeds and every app request completes without error.
     public static class FB
@@ -188,8 +184,6 @@ namespace Facebook.Unity
         {
             public string Error => null;
             public bool Cancelled => false;
-            public string RawResult => "{\"request\":\"1\"}";
-            public string RequestID => "1";
         }
     }
 }

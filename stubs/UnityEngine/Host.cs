@@ -160,7 +160,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
-        public static float unscaledDeltaTime => Host.FrameTime;
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
 
@@ -177,7 +176,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }

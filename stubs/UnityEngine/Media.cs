@@ -78,14 +78,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, (float length, string method)> events = new Dictionary<string, (float, string)>();
-        public string lastTrigger;
-
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
             if (events.TryGetValue(name, out var e) && gameObject.activeInHierarchy)
                 World.AddTimer(this, e.method, e.length);
         }

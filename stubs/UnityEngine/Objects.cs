@@ -37,7 +37,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool selfActive = true;
-        internal bool isScene = true;
         private string _tag = "Untagged";
 
         public Transform transform { get; }
@@ -85,16 +84,7 @@ namespace UnityEngine
             return c;
         }
 
-        public Component AddComponent(Type type)
-        {
-            var c = (Component)Activator.CreateInstance(type);
-            Attach(c);
-            World.ComponentAdded(c);
-            return c;
-        }
-
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -126,9 +116,7 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) =>
-            World.Objects.FirstOrDefault(go => go.isScene && go.tag == tag && go.activeInHierarchy);
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
+            World.Objects.FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
     }
 
     public class Component : Object
@@ -139,7 +127,6 @@ namespace UnityEngine
         public new string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
@@ -166,8 +153,6 @@ namespace UnityEngine
                 World.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -184,11 +169,7 @@ namespace UnityEngine
             return Scheduler.Start(this, routine);
         }
 
-        public void StopAllCoroutines() => Scheduler.StopAll(this);
-
         public void Invoke(string methodName, float time) => World.AddTimer(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     // Message lookup by reflection: public or private, declared on the class or a base class.

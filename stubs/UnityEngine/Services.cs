@@ -30,17 +30,12 @@ namespace UnityEngine
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
 
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) =>
             values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 
         public static string GetString(string key) => GetString(key, string.Empty);
         public static string GetString(string key, string defaultValue) =>
@@ -73,7 +68,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Print(message?.ToString());
-        public static void LogWarning(object message) => Host.Print("Warning: " + message);
         public static void LogError(object message) => Host.Print("Error: " + message);
     }
 

@@ -114,7 +114,7 @@ namespace UnityEngine
         internal static void AwakeAll()
         {
             foreach (var go in Objects.ToArray())
-                if (go.isScene && go.activeInHierarchy)
+                if (go.activeInHierarchy)
                     foreach (var b in Behaviours(go).ToArray())
                         Wake(b);
         }
