@@ -17,10 +17,11 @@ public static class Program
         if (string.IsNullOrEmpty(data))
             data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "two-car-road");
         string seed = Environment.GetEnvironmentVariable("GAME_SEED");
-        Host.Reset(data, string.IsNullOrEmpty(seed) ? Environment.TickCount : int.Parse(seed));
+        Host.Reset(data, string.IsNullOrEmpty(seed) ? 5 : int.Parse(seed));
         SceneBuilder.Register();
         Host.LoadScene(0);
-        Host.Frame();
+        // The waiting scene: the menu takes input once it has faded.
+        Host.Run(1.3f);
         Console.WriteLine("Ready. Commands: wait S | press Component.Method [arg] | tap | swipe left|right | key NAME | resume | show | quit");
         string line;
         while ((line = Console.ReadLine()) != null)
