@@ -46,8 +46,6 @@ namespace UnityEngine
 
         public static void LoadScene(int index) => World.LoadNow(index);
 
-        public static int LoadedLevel => World.loadedLevel;
-
         public static void Run(float seconds)
         {
             int frames = (int)Math.Round(seconds / FrameTime);
@@ -131,9 +129,7 @@ namespace UnityEngine
         }
 
         // The scene's live components of a type, active objects first.
-        public static IEnumerable<T> FindAll<T>() where T : Component =>
-            World.Objects.Where(o => !o.destroyed).OrderBy(o => o.activeInHierarchy ? 0 : 1)
-                .SelectMany(o => o.components).OfType<T>().Where(c => !c.destroyed);
+        public static IEnumerable<T> FindAll<T>() where T : Component => FindAll(typeof(T)).Cast<T>();
 
         public static T Find<T>() where T : Component => FindAll<T>().FirstOrDefault();
 
