@@ -573,7 +573,8 @@ public static class SceneBuilder
         bg.prefabBlock.Add(block4);
 
         // Mode 5: meteorite, broken car, falling building, a crossing, falling trees.
-        var meteorite = Obj("Meteorite", prefabs, tag: "Block", layer: ObstacleLayer);
+        // Saved inactive: a clone first wakes when the generator places it.
+        var meteorite = Obj("Meteorite", prefabs, active: false, tag: "Block", layer: ObstacleLayer);
         Box(meteorite, 3, 2, 2);
         Audio(meteorite);
         var mctl = Add<MeteoriteController>(meteorite);

@@ -529,10 +529,9 @@ public class GameController : MonoBehaviour
             {
                 a1 = quest.time.ToString();
                 a2 = (quest.time - Log.Instance.boxCount).ToString();
-                sb.Replace(a1, a2, 0, 10);
-                quest.time -= Log.Instance.boxCount;
-                
             }
+            sb.Replace(a1, a2, 0, 10);
+            quest.time -= Log.Instance.boxCount;
             quest.discription = sb.ToString();
             Log.Instance.boxCount = 0;
             if (quest.time <= 0)

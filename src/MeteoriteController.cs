@@ -22,15 +22,12 @@ public class MeteoriteController : MonoBehaviour {
 		bg = Prefab.Instance.bg;
 		player = Prefab.Instance.player;
 		pc = Prefab.Instance.pc;
+		bc = GetComponent<BoxCollider> ();
+		audio = GetComponent<AudioSource> ();
 	}
 
 	private BoxCollider bc;
 
-
-	void Start() {
-		bc = GetComponent<BoxCollider> ();
-		audio = GetComponent<AudioSource> ();
-	}
 
 	void OnEnable() {
 		StartCoroutine(MoveTo ());

@@ -9,12 +9,12 @@ using Xunit;
 public class ModeTests : GameTest
 {
     // A returning player's save in that mode (eye-in-the-sky tutorial already seen), then a launch.
-    void Play(int mode)
+    void Play(int mode, int seed = 7)
     {
         PlayerPrefs.SetInt("Mode", mode);
         PlayerPrefs.SetInt("UnlockedMode" + mode, 1);
         PlayerPrefs.SetInt("EITSCount", 3);
-        Launch();
+        Launch(seed);
     }
 
     static PlayerController Pc => Find<PlayerController>();
@@ -109,7 +109,7 @@ public class ModeTests : GameTest
     [Fact]
     public void J14_Mode5DropsItsOwnObstaclesWithoutTheCrowd()
     {
-        Play(5);
+        Play(5, 1);
         var music = Find<Music>();
         Assert.Contains(music.audio.clip, music.clips[5..7]);
         var theme = music.audio.clip;
@@ -130,6 +130,28 @@ public class ModeTests : GameTest
         Wait(2);
         Assert.True(Shown("ResultScene"));
         Assert.Equal(theme, music.audio.clip);
+    }
+
+    [Fact]
+    public void Mode5MeteoriteFallsOntoItsSpotLeavesAndIsPlacedAgain()
+    {
+        Play(5, 3);
+        StartRun();
+        var meteorite = Obj("Blocks2Pool").GetComponentsInChildren<MeteoriteController>(true).Single().gameObject;
+        bool fell = false, landed = false, was = false;
+        int placed = 0, left = 0;
+        Autopilot.Drive(100, () =>
+        {
+            bool on = meteorite.activeSelf;
+            if (on && !was) placed++;
+            if (!on && was) left++;
+            was = on;
+            fell |= on && meteorite.transform.position.y > 20;
+            landed |= fell && on && meteorite.transform.position.y < 1.6f;
+            return Shown("ResultScene");
+        });
+        Assert.True(fell && landed);
+        Assert.True(left >= 1 && placed >= 2);
     }
 
     static bool InPool(Transform t) => t != null && (t.name == "Blocks2Pool" || InPool(t.parent));

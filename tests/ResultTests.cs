@@ -189,6 +189,20 @@ public class ResultTests : GameTest
     }
 
     [Fact]
+    public void QuestBoxesFinishesWhenARunBreaksMoreThanLeft()
+    {
+        PlayerPrefs.SetString("Quests", "14");
+        PlayerPrefs.SetString("Quest14", "Break 1 wooden boxes|0|1|0|0|0");
+        Launch(23);
+        StartRun();
+        int broken = 0;
+        Autopilot.Drive(100, () => (broken = Math.Max(broken, Log.Instance.boxCount)) > 0 && Shown("ResultScene"));
+        Assert.Equal(2, broken);
+        Assert.True(Shown("QuestPanel"));
+        Assert.Equal("Done: Break 0 wooden boxes", Text("Quest0"));
+    }
+
+    [Fact]
     public void QuestCountsOncePerRunKeepsProgressAcrossLaunchesAndTheQuestAdDrawsNewOnes()
     {
         PlayerPrefs.SetString("Quests", "0,4");
