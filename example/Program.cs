@@ -42,7 +42,9 @@ public static class Program
         switch (parts[0].ToLowerInvariant())
         {
             case "wait":
-                Host.Run(float.Parse(arg ?? "1", System.Globalization.CultureInfo.InvariantCulture));
+                if (!float.TryParse(arg ?? "1", System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+                    goto default;
+                Host.Run(seconds);
                 break;
             case "press":
                 Press(arg);
@@ -57,6 +59,7 @@ public static class Program
                 Host.Run(0.1f);
                 break;
             case "key":
+                if (arg == null) goto default;
                 Host.PressKey(arg);
                 Host.Run(0.05f);
                 break;
@@ -71,38 +74,29 @@ public static class Program
             case "quit":
                 return false;
             default:
-                Console.WriteLine("Unknown command: " + line);
+                Console.WriteLine("Cannot read: " + line);
                 break;
         }
         return true;
     }
 
-    // A UI button: calls the public method of the scene's component, as a click would.
+    // A UI button on screen: makes the call that the scene wires to its click, as a touch would.
     public static void Press(string target)
     {
-        string[] parts = (target ?? string.Empty).Split(' ', 2);
+        string call = string.Join(' ', (target ?? string.Empty).Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        if (!SceneBuilder.Buttons.Exists(b => b.call == call && b.button.activeInHierarchy))
+        {
+            Console.WriteLine("No button " + call + " on screen");
+            return;
+        }
+        string[] parts = call.Split(' ', 2);
         string[] name = parts[0].Split('.');
-        if (name.Length != 2)
-        {
-            Console.WriteLine("press needs Component.Method");
-            return;
-        }
         Type type = new[] { typeof(GameController).Assembly, typeof(UnityEngine.Object).Assembly }
-            .Select(a => a.GetType(name[0])).FirstOrDefault(t => t != null);
-        var component = type == null ? null : Host.FindAll(type).FirstOrDefault();
-        if (component == null)
-        {
-            Console.WriteLine("No component " + name[0] + " in the scene");
-            return;
-        }
+            .Select(a => a.GetType(name[0])).First(t => t != null);
+        var component = Host.FindAll(type).First();
         int argCount = parts.Length > 1 ? 1 : 0;
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .FirstOrDefault(m => m.Name == name[1] && m.GetParameters().Length == argCount);
-        if (method == null)
-        {
-            Console.WriteLine("No button " + parts[0] + (argCount == 1 ? " with an argument" : string.Empty));
-            return;
-        }
+            .First(m => m.Name == name[1] && m.GetParameters().Length == argCount);
         object[] args = argCount == 0 ? null : new[] { Convert(parts[1], method.GetParameters()[0].ParameterType) };
         try
         {

@@ -16,6 +16,16 @@ public static class SceneBuilder
 
     public static void Register() => Host.RegisterScene(0, Build);
 
+    // The buttons: each names its object and the one call, with its fixed argument, that its click
+    // makes. The start program presses only these, and only while they are on screen.
+    public static readonly List<(string call, GameObject button)> Buttons = new List<(string, GameObject)>();
+
+    static GameObject Button(GameObject go, string call)
+    {
+        Buttons.Add((call, go));
+        return go;
+    }
+
     // ---- small helpers ----
 
     static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, float z = 0, bool active = true, string tag = null, int layer = 0)
@@ -97,6 +107,7 @@ public static class SceneBuilder
 
     public static void Build()
     {
+        Buttons.Clear();
         Physics.IgnoreLayerCollision(ObstacleLayer, WallLayer);
 
         // Scene references for the pooled obstacles, awake before any of them.
@@ -242,24 +253,27 @@ public static class SceneBuilder
 
         // ---- the in-game UI ----
         var canvas = Obj("Canvas").transform;
-        var hud = Panel("HUD", canvas);
+        var title = Panel("Title", canvas);
+        var mainCanvas = Panel("GameCanvas", canvas);
+        var hud = Panel("HUD", mainCanvas.transform);
         var distanceMeter = Text("DistanceMeter", hud.transform, "0m");
         var topText = Text("Top", hud.transform);
         var coinText = Text("CoinText", hud.transform, "0");
-        var topPanel = Panel("PauseButton", hud.transform);
+        var topPanel = Button(Panel("PauseButton", hud.transform), "GameController.Pause");
+        Button(Panel("LeftHalf", hud.transform), "PlayerController.LeftDown");
+        Button(Panel("RightHalf", hud.transform), "PlayerController.RightDown");
         var clockGo = Panel("SpeedClock", hud.transform);
         Img("Dial", clockGo.transform);
-        Img("Needle", clockGo.transform);
         var clock = Add<SpeedClock>(clockGo);
+        clock.handle = Img("Needle", clockGo.transform).transform;
         clock.speedText = Text("Speed", clockGo.transform);
         clock.pc = pc;
         eits.timer = Text("Countdown", hud.transform);
         bulletTime.touchText = Text("TouchToSkip", hud.transform, "Touch to skip").gameObject;
 
-        var title = Panel("Title", canvas);
-        var mainCanvas = Panel("GameCanvas", canvas);
         var pause = Panel("PauseScene", mainCanvas.transform, false);
         Text("Paused", pause.transform, "PAUSED");
+        Button(Panel("ResumeButton", pause.transform), "GameController.Pause");
 
         var result = Panel("ResultScene", mainCanvas.transform, false);
         var resultDistance = Text("ResultDistance", result.transform);
@@ -270,14 +284,19 @@ public static class SceneBuilder
         var coinIcon = Img("CoinIcon", result.transform);
         var continuePanel = Panel("ContinuePanel", result.transform);
         Text("ContinueLabel", continuePanel.transform, "Watch an ad to continue");
+        Button(Panel("ContinueButton", continuePanel.transform), "Extension.ShowRewardedVideoAd Continue");
+        Button(Panel("UnityAdsContinueButton", continuePanel.transform), "UnityAds.ShowRewardedAd Continue");
         // ShowResult reads these two before it shows the result, so they hang on the HUD a screen
         // aside: the HUD's move aside at the result brings them on screen.
         var doubleCoin = Obj("DoubleCoinPanel", hud.transform, x: -10000);
         Img("Multiply", doubleCoin.transform);
         Text("DoubleCoinLabel", doubleCoin.transform, "Watch an ad to multiply your coins");
+        Button(Panel("DoubleButton", doubleCoin.transform), "Extension.ShowRewardedVideoAd Double");
+        Button(Panel("UnityAdsDoubleButton", doubleCoin.transform), "UnityAds.ShowRewardedAd Double");
         var notify = Obj("NotifyPanel", hud.transform, x: -10000, active: false);
         Text("NotifyText", notify.transform);
-        var restart = Panel("RestartButton", result.transform);
+        var restart = Button(Panel("RestartButton", result.transform), "GameController.Restart");
+        Button(Panel("HomeButton", result.transform), "GameController.ToHome");
         var gameModes = Panel("GameModes", result.transform);
         for (int i = 0; i < 6; i++) Panel("ModeBadge" + i, gameModes.transform, false);
 
@@ -298,7 +317,7 @@ public static class SceneBuilder
         var dialog = Add<MessageDialog>(dialogGo);
         dialog.bg = Img("DialogBg", dialogGo.transform);
         dialog.message = Text("DialogText", dialogGo.transform);
-        dialog.closeBtn = Panel("CloseButton", dialogGo.transform);
+        dialog.closeBtn = Button(Panel("CloseButton", dialogGo.transform), "MessageDialog.Close");
 
         // The waiting scene that fades out: images, then the six mode images.
         var waiting = Panel("WaitingScene", canvas);
@@ -318,10 +337,16 @@ public static class SceneBuilder
         var menuAnimator = Add<Animator>(holder);
         mc.coin = Text("MenuCoin", holder.transform);
         mc.top = Text("MenuTop", holder.transform);
-        var moreCoin = Panel("MoreCoinButton", holder.transform);
+        Button(Panel("StartButton", holder.transform), "MenuController.StartGame");
+        Button(Panel("ModesButton", holder.transform), "GameModeSelector.Active");
+        Button(Panel("CarsButton", holder.transform), "ChooseCar.Init");
+        Button(Panel("MapsButton", holder.transform), "MapSelector.Open");
+        Button(Panel("InviteButton", holder.transform), "Extension.Invite");
+        Button(Panel("NewQuestsButton", holder.transform), "Extension.ShowRewardedVideoAd Quest");
+        var moreCoin = Button(Panel("MoreCoinButton", holder.transform), "Store.Active");
         var moreCoinTween = Add<TweenScale>(moreCoin);
         moreCoinTween.enabled = false;
-        var freeCoin = Panel("FreeCoinButton", holder.transform, false);
+        var freeCoin = Button(Panel("FreeCoinButton", holder.transform, false), "Extension.ShowRewardedVideoAd Reward");
         Text("FreeCoinLabel", freeCoin.transform, "Free coins");
         var onEnableMenu = Add<OnEnableMenu>(holder);
         onEnableMenu.addCoin_ts = moreCoinTween;
@@ -342,15 +367,29 @@ public static class SceneBuilder
         var storePanel = Panel("StorePanel", misc.transform, false);
         var giftGo = Panel("GiftPanel", misc.transform, false);
         Text("CarsLabel", carsScreen.transform, "Choose a car");
+        Button(Panel("NextCar", carsScreen.transform), "ChooseCar.Next");
+        Button(Panel("PreviousCar", carsScreen.transform), "ChooseCar.Previous");
+        Button(Panel("CloseCars", carsScreen.transform), "ChooseCar.Close");
         Text("MapsLabel", mapPanel.transform, "Maps");
+        Button(Panel("CloseMaps", mapPanel.transform), "MapSelector.Close");
         Text("ModesLabel", modeSelector.transform, "Choose a mode");
+        Button(Panel("NextPage", modeSelector.transform), "ScrollSnapRect.NextScreen");
+        Button(Panel("PreviousPage", modeSelector.transform), "ScrollSnapRect.PreviousScreen");
+        Button(Panel("CloseModes", modeSelector.transform), "GameModeSelector.Close");
         Text("StoreLabel", storePanel.transform, "Store");
+        foreach (var id in new[] { "rr_2000coins", "rr_5000coins", "rr_15000coins", "rr_remove_ads", "rr_fury_mode", "rr_dark_mode", "rr_eye_mode", "rr_invisible_mode", "rr_end_mode" })
+            Button(Panel(id, storePanel.transform), "Extension.Purchase " + id);
+        Button(Panel("FreeCoinAdButton", storePanel.transform), "Extension.ShowRewardedVideoAd FreeCoin");
+        Button(Panel("CloseStore", storePanel.transform), "Store.Close");
         Text("GiftLabel", giftGo.transform, "A gift! Open it");
 
         var confirmQuit = Panel("ConfirmQuitDialog", canvas, false);
         Text("QuitText", confirmQuit.transform, "Quit the game?");
+        Button(Panel("CancelButton", confirmQuit.transform), "MenuController.CancelQuit");
+        Button(Panel("QuitButton", confirmQuit.transform), "MenuController.Quit");
         var rate = Panel("RatePanel", canvas, false);
         Text("RateText", rate.transform, "Rate us!");
+        Button(Panel("RateButton", rate.transform), "Extension.RateGame");
         Add<PopUpAnimation>(rate);
         var dust = Obj("DustPS", active: false);
         Add<ParticleSystem>(dust);
@@ -405,6 +444,7 @@ public static class SceneBuilder
         gms.modePanels = new GameObject[6];
         gms.certificate = new GameObject[6];
         gms.topDistance = new TextMeshProUGUI[6];
+        string[] modeIds = { "fury", "dark", "eye", "invisible", "end" };
         for (int i = 0; i < 6; i++)
         {
             var page = Panel("ModePanel" + i, pages.transform);
@@ -413,15 +453,18 @@ public static class SceneBuilder
             gms.requirement[i] = Text("Requirement" + i, page.transform);
             gms.energy[i] = Text("Energy" + i, page.transform, active: false);
             gms.unlockToPlay[i] = Panel("UnlockToPlay" + i, page.transform, false);
+            Button(Panel("UnlockByCoin" + i, gms.unlockToPlay[i].transform), "GameModeSelector.UnlockModeByCoin");
+            Button(Panel("UnlockByAd" + i, gms.unlockToPlay[i].transform), "Extension.ShowRewardedVideoAd Unlock");
             gms.certificate[i] = Panel("Certificate" + i, page.transform, false);
             gms.topDistance[i] = Text("ModeTop" + i, page.transform);
             if (i > 0)
             {
-                gms.purchase[i - 1] = Panel("Buy" + i, page.transform);
-                Add<TweenScale>(gms.purchase[i - 1]).enabled = false;
+                gms.purchase[i - 1] = Button(Panel("Buy" + i, page.transform), "Extension.Purchase rr_" + modeIds[i - 1] + "_mode");
+                // The bounce: from a larger scale back to its own.
+                Add<TweenScale>(gms.purchase[i - 1]).With(t => { t.from = new Vector3(1.3f, 1.3f, 1.3f); t.duration = 0.3f; t.enabled = false; });
             }
         }
-        var playButton = Panel("PlayButton", modeSelector.transform);
+        var playButton = Button(Panel("PlayButton", modeSelector.transform), "GameModeSelector.Select");
         gms.unlockSprite = Spr("Unlock");
         gms.selectSprite = Spr("Select");
         Add<Image>(playButton).sprite = gms.selectSprite;
@@ -442,13 +485,14 @@ public static class SceneBuilder
         Img("CoinIcon", cc.value.transform);
         cc.coin = Text("CarsCoin", carsScreen.transform);
         cc.selectButton = Img("SelectButton", carsScreen.transform);
+        Button(cc.selectButton.gameObject, "ChooseCar.Select");
         cc.L_Animator = left.anim; cc.R_Animator = right.anim;
         cc.L_cars = left.models; cc.R_cars = right.models;
         store.holder = storePanel;
 
         // Gifts.
         var giftAnim = Add<GiftAnimation>(giftGo);
-        giftAnim.gift = Panel("Gift", giftGo.transform);
+        giftAnim.gift = Button(Panel("Gift", giftGo.transform), "GiftAnimation.Get");
         Add<TweenPosition>(giftAnim.gift).With(t => { t.from = Vector3.zero; t.to = new Vector3(0, 20, 0); });
         giftAnim.shadow = Panel("Shadow", giftGo.transform);
         giftAnim.bg = Raw("GiftBg", giftGo.transform).gameObject;
@@ -498,6 +542,7 @@ public static class SceneBuilder
         mapSelector.swg = swg;
         mapSelector.ms = ms;
         mapSelector.cont = Add<Container>(Panel("MapList", mapPanel.transform));
+        for (int i = 0; i < 4; i++) Button(Panel("Map" + i, mapSelector.cont.transform), "MapSelector.Purchase " + i);
         mapSelector.currentCoin = mc.coin;
 
         // Along the road: the top marker, milestones, the crowd, the boost boards, the bonus coins.

@@ -176,9 +176,11 @@ public class ModeTests : GameTest
         PlayerPrefs.SetInt("FURY_MODE", 1);
         Launch();
         Wait(1.5f);
+        Press("Store.Active");
         Press("Extension.ShowRewardedVideoAd FreeCoin");
         Wait(0.1f);
         Purchaser.Instance.OnInitialized(new PaidStore(), null);
+        Press("Store.Active");
         Press("Extension.Purchase rr_remove_ads");
         Assert.Equal(new[] { "unlock_mode_fury", "watch_ad type=FreeCoin", "purchase_item item=rr_remove_ads" },
             File.ReadAllLines(Path.Combine(data, "analytics.log")));

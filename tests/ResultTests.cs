@@ -246,6 +246,7 @@ public class ResultTests : GameTest
         Assert.Equal(1, Log.Instance.playerType);
         Wait(1.5f);
         Press("Extension.Invite");
+        Press("Store.Active");
         Press("Extension.ShowRewardedVideoAd FreeCoin");
         Host.Frame();
         Press("MenuController.StartGame");

@@ -45,9 +45,9 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void Modes_OutOfEnergyOpensSelectorThenUnlockBy100Coins()
+    public void Modes_OutOfEnergyOpensSelectorBouncesBuyThenUnlockBy100Coins()
     {
-        Save(("Top0", 2500), ("Mode", 1), ("ModeCount1", 15), ("Coin", 100));
+        Save(("Top0", 2500), ("Mode", 1), ("ModeCount1", 15), ("Coin", 99));
         Assert.StartsWith("Out Of Energy", Dialog);
         Press("MessageDialog.Close");
         Wait(0.1f);
@@ -55,6 +55,15 @@ public class ShopTests : GameTest
         Assert.Equal("0", Text("Energy1"));
         Assert.True(Shown("UnlockToPlay1"));
         Press("ScrollSnapRect.NextScreen");
+        Press("GameModeSelector.Select");
+        Assert.True(Obj("Buy1").transform.localScale.x > 1.2f);
+        Wait(0.5f);
+        Assert.Equal(1, Obj("Buy1").transform.localScale.x);
+        Press("GameModeSelector.UnlockModeByCoin");
+        Assert.Equal("NOT ENOUGH COIN", Dialog);
+        Assert.Equal(99, PlayerPrefs.GetInt("Coin"));
+        Press("MessageDialog.Close");
+        PlayerPrefs.SetInt("Coin", 100);
         Press("GameModeSelector.UnlockModeByCoin");
         Assert.Equal("Thank you", Dialog);
         Assert.Equal(0, PlayerPrefs.GetInt("Coin"));
@@ -62,8 +71,7 @@ public class ShopTests : GameTest
         Assert.Equal("15", Text("Energy1"));
         Assert.False(Shown("UnlockToPlay1"));
         Assert.Equal("0", Text("MenuCoin"));
-        Press("GameModeSelector.UnlockModeByCoin");
-        Assert.Equal("NOT ENOUGH COIN", Dialog);
+        Assert.Equal(1, PlayerPrefs.GetInt("Mode"));
     }
 
     [Fact]
@@ -158,7 +166,7 @@ public class ShopTests : GameTest
         Assert.Equal("0", Text("MenuCoin"));
         Assert.Equal("Play Now", Text("MapPrice2"));
         Press("MessageDialog.Close");
-        Press("MapSelector.Select 2");
+        Press("MapSelector.Purchase 2");
         Assert.False(Shown("MapPanel"));
         Assert.True(Shown("DesertScene") && !Shown("ForestScene"));
         Assert.True(AnyShown("DesertBlock") && !AnyShown("ForestBlock"));
@@ -190,6 +198,7 @@ public class ShopTests : GameTest
         Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
         Assert.Equal("100", Text("MenuCoin"));
         Assert.False(Shown("GiftPanel"));
+        Press("Store.Active");
         Press("Extension.ShowRewardedVideoAd FreeCoin");
         Wait(0.1f);
         Press("GiftAnimation.Get");
@@ -238,6 +247,7 @@ public class ShopTests : GameTest
             Wait(3);
         }
         Assert.Equal(22000, PlayerPrefs.GetInt("Coin"));
+        Press("Store.Active");
         Press("Extension.Purchase rr_remove_ads");
         Assert.Equal(1, PlayerPrefs.GetInt("NoAds"));
         var modes = new[] { "fury", "dark", "eye", "invisible", "end" };
@@ -246,6 +256,7 @@ public class ShopTests : GameTest
             Press("Extension.Purchase rr_" + modes[i] + "_mode");
             Assert.Equal(1, PlayerPrefs.GetInt("UnlockedMode" + (i + 1)));
         }
+        Press("Store.Close");
         Press("GameModeSelector.Active");
         Assert.False(AnyShown("Lock"));
     }
@@ -260,8 +271,8 @@ public class ShopTests : GameTest
         Press("GiftAnimation.Get");
         Wait(3);
         Assert.Equal(300, PlayerPrefs.GetInt("Coin"));
-        Press("Extension.OnShare");
-        Press("Extension.OnShare");
+        Extension.Instance.OnShare();
+        Extension.Instance.OnShare();
         Assert.True(Shown("GiftPanel"));
         Press("GiftAnimation.Get");
         Wait(3);
@@ -295,11 +306,11 @@ public class ShopTests : GameTest
     {
         Save(("PlayCount", 10));
         Assert.True(Shown("RatePanel"));
+        Press("Extension.RateGame");
+        Assert.Contains(Host.Log, l => l.StartsWith("OpenURL: https://play.google.com/store/apps/details?id="));
         Host.PressKey("escape");
         Wait(0.1f);
         Assert.False(Shown("RatePanel"));
-        Press("Extension.RateGame");
-        Assert.Contains(Host.Log, l => l.StartsWith("OpenURL: https://play.google.com/store/apps/details?id="));
         Save();
         Assert.False(Shown("RatePanel"));
     }
@@ -333,7 +344,7 @@ public class ShopTests : GameTest
         start.Environment["GAME_DATA_DIR"] = data;
         using var p = Process.Start(start);
         var output = p.StandardOutput.ReadToEndAsync();
-        p.StandardInput.WriteLine("wait 2\npress MenuController.Quit");
+        p.StandardInput.WriteLine("wait 2\nkey escape\npress MenuController.Quit");
         p.StandardInput.Flush();
         bool ended = p.WaitForExit(30000);
         if (!ended) p.Kill(true);
