@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -377,7 +378,8 @@ public static class SceneBuilder
         Button(Panel("PreviousPage", modeSelector.transform), "ScrollSnapRect.PreviousScreen");
         Button(Panel("CloseModes", modeSelector.transform), "GameModeSelector.Close");
         Text("StoreLabel", storePanel.transform, "Store");
-        foreach (var id in new[] { "rr_2000coins", "rr_5000coins", "rr_15000coins", "rr_remove_ads", "rr_fury_mode", "rr_dark_mode", "rr_eye_mode", "rr_invisible_mode", "rr_end_mode" })
+        string[] modeIds = { "fury", "dark", "eye", "invisible", "end" };
+        foreach (var id in new[] { "rr_2000coins", "rr_5000coins", "rr_15000coins", "rr_remove_ads" }.Concat(modeIds.Select(m => "rr_" + m + "_mode")))
             Button(Panel(id, storePanel.transform), "Extension.Purchase " + id);
         Button(Panel("FreeCoinAdButton", storePanel.transform), "Extension.ShowRewardedVideoAd FreeCoin");
         Button(Panel("CloseStore", storePanel.transform), "Store.Close");
@@ -444,7 +446,6 @@ public static class SceneBuilder
         gms.modePanels = new GameObject[6];
         gms.certificate = new GameObject[6];
         gms.topDistance = new TextMeshProUGUI[6];
-        string[] modeIds = { "fury", "dark", "eye", "invisible", "end" };
         for (int i = 0; i < 6; i++)
         {
             var page = Panel("ModePanel" + i, pages.transform);
