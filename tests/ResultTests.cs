@@ -196,7 +196,11 @@ public class ResultTests : GameTest
         Launch(23);
         StartRun();
         int broken = 0;
-        Autopilot.Drive(100, () => (broken = Math.Max(broken, Log.Instance.boxCount)) > 0 && Shown("ResultScene"));
+        Autopilot.Drive(100, () =>
+        {
+            broken = Math.Max(broken, Log.Instance.boxCount);
+            return Shown("ResultScene");
+        });
         Assert.Equal(2, broken);
         Assert.True(Shown("QuestPanel"));
         Assert.Equal("Done: Break 0 wooden boxes", Text("Quest0"));
