@@ -180,7 +180,7 @@ public class AIController2 : MonoBehaviour {
                     rb.constraints = RigidbodyConstraints.None;
 
                     Vector3 pos2 = pos;
-                    pos2 += new Vector3(Random.Range(-1, 2) / 2, Random.Range(-1, 2) / 2, Random.Range(-1, 2) / 2);
+                    pos2 += new Vector3(Random.Range(-1, 2) / 2f, Random.Range(-1, 2) / 2f, Random.Range(-1, 2) / 2f);
 
                     rb.AddForceAtPosition(new Vector3(90, 37, Random.Range(-25, 25)), pos2, ForceMode.Impulse);
                 }
@@ -264,7 +264,7 @@ public class AIController2 : MonoBehaviour {
             }
         }
         
-        isChangingLane = isDead = isHitted = moveBreak = staticBreak = false;
+        isChangingLane = isDead = isHitted = moveBreak = staticBreak = visible = false;
     }
 
     IEnumerator ChangeToLane(bool invisible)

@@ -212,8 +212,10 @@ public class BlockGenerator : MonoBehaviour {
         int obstacle = GetRandomObstacle(1);
         int index = 0;
         bool retry;
+        int tries = 0;
         // If a pool has no inactive object, the loop retries with a fallback type. Cars, blocks
-        // and Block2 fall back to items, and items fall back to cars.
+        // and Block2 fall back to items, and items fall back to cars. After three full pools the
+        // spawn is skipped.
         do {
             retry = false;
             if (obstacle == 1) {
@@ -392,7 +394,7 @@ public class BlockGenerator : MonoBehaviour {
                 blocks2[index].transform.position = new Vector3(L_Root + generateDistance, 1.26f, lane);
                 Handle.SetActiveSafe(blocks2[index], true);
             }
-        } while (retry);
+        } while (retry && ++tries < 3);
 
         L_lastLane = lane;
         L_lastObstacle = obstacle;
@@ -415,6 +417,7 @@ public class BlockGenerator : MonoBehaviour {
         int obstacle = GetRandomObstacle(-1);
         int index = 0;
         bool retry;
+        int tries = 0;
         do {
             retry = false;
             if (obstacle == 1) {
@@ -585,7 +588,7 @@ public class BlockGenerator : MonoBehaviour {
                 blocks2[index].transform.position = new Vector3(R_Root + generateDistance, 1.26f, lane);
                 Handle.SetActiveSafe(blocks2[index], true);
             }
-        } while (retry);
+        } while (retry && ++tries < 3);
 
         R_lastLane = lane;
         R_lastObstacle = obstacle;

@@ -17,6 +17,7 @@ public class CameraFollow : MonoBehaviour
 
     [HideInInspector]
     public bool isToLeft, isToRight, isShaking, stop, stop2;
+    int shake2Count;
 
     void Start()
     {
@@ -79,6 +80,8 @@ public class CameraFollow : MonoBehaviour
     public IEnumerator Shake2(float power, float duration)
     {
         stop2 = false;
+        // A later ShakeScreen takes over: this one stops once a newer one has started.
+        int count = ++shake2Count;
 
         float time = duration;
         Vector3 def = _transform.position;
@@ -88,7 +91,7 @@ public class CameraFollow : MonoBehaviour
 
         while (time > 0)
         {
-            if (stop2)
+            if (stop2 || count != shake2Count)
 			{
                 yield break;
             }
@@ -108,7 +111,7 @@ public class CameraFollow : MonoBehaviour
         def.x = _transform.position.x;
         while (Vector3.Distance(def, _transform.position) > 0.1f)
         {
-            if (stop2) 
+            if (stop2 || count != shake2Count) 
             {
                 yield break;
             } 
@@ -136,6 +139,7 @@ public class CameraFollow : MonoBehaviour
             {
                 if (stop) 
                 {
+                    isShaking = false;
                     yield break;
                 }
 
@@ -151,6 +155,7 @@ public class CameraFollow : MonoBehaviour
             {
                 if (stop) 
                 {
+                    isShaking = false;
                     yield break;
                 }
 

@@ -13,11 +13,11 @@ public class Destroy : MonoBehaviour
         _transform = transform;
         blockLength = SideWayGenerator.BLOCK_LENGTH;
         player = Prefab.Instance.player;
-        deltaTime = Time.deltaTime;
     }
 
     void Update()
     {
+        deltaTime = Time.deltaTime;
         // The distance check runs only after time counts down past zero, then the timer resets to
         // 2.
         if (time > 0f)

@@ -18,12 +18,11 @@ public class DestroyByDistance : MonoBehaviour
 		_transform = transform;
 
 		player = GameObject.FindWithTag("Center").GetComponent<Transform>();
-
-		deltaTime = Time.deltaTime;
 	}
 
 	void Update()
 	{
+		deltaTime = Time.deltaTime;
 		if(time > 0){
 			time -= deltaTime;
 

@@ -818,11 +818,10 @@ public class GameController : MonoBehaviour
 
     void UpdateMeter()
     {
-        //update meter
-        if (last != (int)player.localPosition.x && !pc.isDead)
+        //update meter, a metre at a time, so no step skips a milestone
+        while (last < (int)player.localPosition.x && !pc.isDead)
         {
-            travelDistance = (int)player.localPosition.x;
-            last = travelDistance;
+            travelDistance = ++last;
             if (travelDistance % 2 == 0)
             {
                 sb.Remove(0, sb.Length);
@@ -840,7 +839,7 @@ public class GameController : MonoBehaviour
             }
             if (travelDistance >= 2222 && rate == 150)
                 rate = 250;
-            else if (travelDistance >= 3333 && rate == 200)
+            if (travelDistance >= 3333 && rate == 250)
                 rate = 500;
             if (!speedingUp && travelDistance % rate == 0)
             {
@@ -1015,6 +1014,10 @@ public class GameController : MonoBehaviour
     }
     void Update()
     {
+        if (ui.activeInHierarchy && !resultScene.activeInHierarchy && Input.GetKeyDown("escape") && pc.enabled && !isRestarted)
+        {
+            Pause();
+        }
         if (Input.GetKeyDown(KeyCode.N))
         {
             Application.CaptureScreenshot(PlayerPrefs.GetInt("SS", 0) + ".png");
@@ -1034,10 +1037,6 @@ public class GameController : MonoBehaviour
     }
     void FixedUpdate()
     {
-        if (ui.activeInHierarchy && !resultScene.activeInHierarchy && Input.GetKeyDown("escape") && pc.enabled && !isRestarted)
-        {
-            Pause();
-        }
         UpdateMeter();
     }
 }

@@ -297,7 +297,7 @@ public class GameModeSelector : MonoBehaviour
 				break;
 			}
 			int index = ssr.GetCurrentPage();
-			for (int i = 0; i < modePanels.Length; i++, i++)
+			for (int i = 0; i < modePanels.Length; i++)
 			{
 				GameObject gameObject = modePanels[i];
 				if (i >= index + 2 || i <= index - 2)

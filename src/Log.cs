@@ -59,7 +59,8 @@ public class Log : MonoBehaviour {
 		get;
 	}
 
-	void Start() {
+	// Awake, so the last time played is read before MenuController.Awake moves it to today.
+	void Awake() {
 		if (Log.Instance == null) {
 			Log.Instance = this;
 		}
@@ -68,8 +69,9 @@ public class Log : MonoBehaviour {
 		eitsCount = PlayerPrefs.GetInt ("EITSCount", 0);
 		totalInviteCount = PlayerPrefs.GetInt ("InviteCount", 0);
 
-		playerType = GetPlayerType ();
+		now = System.DateTime.Now;
 		lastTime = GetLastTimePlay ();
+		playerType = GetPlayerType ();
 	} 
 
 	public void SetAdCountForToday() {

@@ -25,12 +25,12 @@ public class MileStone : MonoBehaviour
         _transform = transform;
         text.text = "1111m";
         _transform.position = new Vector3(root, 10.46f, 0);
-        deltaTime = Time.deltaTime;
     }
 
     // Update is called once per frame
     void Update()
     {
+        deltaTime = Time.deltaTime;
         if (time > 0)
         {
             time -= deltaTime;
@@ -52,7 +52,7 @@ public class MileStone : MonoBehaviour
             {
                 root += 1111;
             }
-            if (root == 3000)
+            if (root == 3333)
             {
                 CrowdController.Instance.Active(root - 12);
             }

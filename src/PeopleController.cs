@@ -96,7 +96,7 @@ public class PeopleController : MonoBehaviour
             rb.velocity = Vector3.zero;
             rb.angularVelocity = Vector3.zero;
             rb.constraints = RigidbodyConstraints.None;
-            rb.AddForceAtPosition(new Vector3(30f, 20f, Random.Range(-5, 5)), transform.position + new Vector3(Random.RandomRange(-1, 1) / 2, Random.RandomRange(-1, 1) / 2, Random.RandomRange(-1, 1) / 2), ForceMode.Impulse);
+            rb.AddForceAtPosition(new Vector3(30f, 20f, Random.Range(-5, 5)), transform.position + new Vector3(Random.RandomRange(-1, 1) / 2f, Random.RandomRange(-1, 1) / 2f, Random.RandomRange(-1, 1) / 2f), ForceMode.Impulse);
         }
     }
 }

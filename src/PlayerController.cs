@@ -103,6 +103,7 @@ public class PlayerController : MonoBehaviour
 		{
 			return;
 		}
+		this.isOutOfGas = true;
 		if (PlayerPrefs.GetInt("Mode", 0) == 4)
 		{
 			base.StartCoroutine(this.VisibleMode());
@@ -120,6 +121,7 @@ public class PlayerController : MonoBehaviour
 		{
 			return;
 		}
+		this.isOutOfGas = true;
 		if (PlayerPrefs.GetInt("Mode", 0) == 4)
 		{
 			base.StartCoroutine(this.VisibleMode());

@@ -11,12 +11,13 @@ public class PopUpAnimation2 : MonoBehaviour
 		PopUpAnimation2.eyeModeUnlocked = PlayerPrefs.GetInt("EYE_MODE", 0);
 		PopUpAnimation2.invisibleModeUnlocked = PlayerPrefs.GetInt("INVISIBLE_MODE", 0);
 		PopUpAnimation2.titeModeUnlocked = PlayerPrefs.GetInt("TITE_MODE", 0);
-		this.deltaTime = Time.deltaTime;
 	}
 
 	private void Update()
 	{
-		if (this.time > 0f)
+		this.deltaTime = Time.deltaTime;
+		// The next unlock waits until the pop-up on screen has hidden.
+		if (this.time > 0f || this.showing)
 		{
 			this.time -= this.deltaTime;
 			return;
@@ -95,6 +96,7 @@ public class PopUpAnimation2 : MonoBehaviour
 
 	private IEnumerator Show()
 	{
+		this.showing = true;
 		yield return new WaitForSeconds(0.2f);
 		while (this.gameObject.transform.localScale.x > 1f)
 		{
@@ -122,6 +124,11 @@ public class PopUpAnimation2 : MonoBehaviour
 		this.tite.active = false;
 		this.gameObject.transform.position = Vector3.zero;
 		this.gameObject.transform.localScale = new Vector3(3f, 3f, 3f);
+		for (int i = 0; i < this.images.Length; i++)
+		{
+			this.images[i].CrossFadeAlpha(1f, 0f, false);
+		}
+		this.showing = false;
 		yield break;
 	}
 
@@ -152,4 +159,6 @@ public class PopUpAnimation2 : MonoBehaviour
 	private float time;
 
 	private float deltaTime;
+
+	private bool showing;
 }

@@ -29,11 +29,15 @@ public class SoundManagement : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits sec seconds, then plays the source's assigned clip and marks it looping.
+    /// Waits sec seconds, then, unless muted, plays the source's assigned clip and marks it looping.
     /// </summary>
     public IEnumerator Player_PlaySFX(float sec)
     {
         yield return new WaitForSeconds(sec);
+        if (settings.isMute)
+        {
+            yield break;
+        }
         player.Play();
 
         player.loop = true;

@@ -275,5 +275,10 @@ public class ResultTests : GameTest
             (log.totalPlayCount, log.totalAdCount, log.lastTime) = (plays, ads, log.now.AddDays(-away));
             Assert.Equal(type, log.GetPlayerType());
         }
+        // A launch reads the last time played before the menu moves it to today.
+        PlayerPrefs.SetInt("PlayCount", 21);
+        PlayerPrefs.SetString("LastTime", DateTime.Now.AddDays(-6).ToBinary().ToString());
+        Launch();
+        Assert.Equal(5, Log.Instance.playerType);
     }
 }

@@ -153,6 +153,9 @@ public class RunTests : GameTest
         Assert.Equal((15, 0, 0, 40), (Gc.changeLaneRate, Gc.changeLaneRate2, Gc.boxRate, Bg.distance_delta));
         Autopilot.Drive(100, () => Metres >= 2223 || Shown("ResultScene"));
         Assert.Equal((20, 0, 2, 40), (Gc.changeLaneRate, Gc.changeLaneRate2, Gc.boxRate, Bg.distance_delta));
+        // The crowd stands before the third milestone.
+        Assert.True(Shown("Crowd"));
+        Assert.Equal(3321, Obj("Crowd").transform.position.x);
     }
 
     [Fact]
@@ -227,12 +230,26 @@ public class RunTests : GameTest
         float gap = Cam.position.x - Metres;
         Until(() => Metres > 100, 5);
         Assert.InRange(Cam.position.x - Metres - gap, -1.5f, 1.5f);
+        // A shake stopped halfway, as a nitro stops the dash's at a continue, leaves the next free.
+        var follow = CameraFollow.Instance;
+        follow.StartCoroutine(follow.Shake(0.15f, 3f));
+        follow.StopAll();
+        Host.Frame();
+        float y = Cam.position.y;
         Until(() => Pc.isDead);
         bool shook = false;
-        for (int i = 0; i < 20; i++) { Host.Frame(); shook |= Math.Abs(Cam.position.y - 32.99f) > 0.01f; }
+        for (int i = 0; i < 20; i++) { Host.Frame(); shook |= Math.Abs(Cam.position.y - y) > 0.01f; }
         Assert.True(shook);
         Wait(4);
-        Assert.Equal(32.99f, Cam.position.y, 0.15);
+        Assert.Equal(y, Cam.position.y, 0.15);
+        // A short screen shake started while a long one runs takes over from it.
+        follow.ShakeScreen(0.35f, 2f);
+        Host.Frame();
+        follow.ShakeScreen(0.35f, 0.2f);
+        Wait(1);
+        var rest = Cam.position;
+        Host.Frame();
+        Assert.Equal(rest, Cam.position);
     }
 
     [Fact]
@@ -323,6 +340,10 @@ public class RunTests : GameTest
         }
         Assert.True(pairs > 30, pairs + " pairs");
         Assert.True(repeats <= 1, repeats + " of " + pairs);
+        // With every pool that a fallback reaches full, a spawn is skipped rather than retried for ever.
+        foreach (var pool in new[] { "CarsPool", "BlocksPool", "ItemsPool" })
+            foreach (Transform t in Obj(pool).transform) t.gameObject.SetActive(true);
+        Assert.True(System.Threading.Tasks.Task.Run(() => { Bg.L_Generate(); Bg.L_Generate(); Bg.R_Generate(); Bg.R_Generate(); }).Wait(5000));
     }
 
     [Fact]
