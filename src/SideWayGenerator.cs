@@ -77,13 +77,12 @@ public class SideWayGenerator : MonoBehaviour
             blocks_City[r].active = true;
             blocks_City[r].transform.position = new Vector3(root, temp.y, temp.z);
         }
-        // Captured once here; Update subtracts this same value every frame.
-        deltaTime = Time.deltaTime;
     }
 
     // Update is called once per frame
     void Update()
     {
+        deltaTime = Time.deltaTime;
         if (time > 0)
         {
             time -= deltaTime;

@@ -35,7 +35,7 @@ public class ResultTests : GameTest
     public void J8_NewBestWithCoinTrailThenNextModeUnlockedPopsUpAndIsSelected()
     {
         PlayerPrefs.SetInt("Top0", 150);
-        Launch(13);
+        Launch(112);
         StartRun();
         Assert.Equal("Top 150m", Text("Top"));
         Autopilot.Drive(30, () => Metres > 155);
@@ -61,7 +61,7 @@ public class ResultTests : GameTest
     [Fact]
     public void UnlockNoticeCountsDownPast400mButNotOnceTheNextModeIsBought()
     {
-        Launch(1);
+        Launch(7);
         StartRun();
         RunTo(420);
         Assert.InRange(Result, 401, 2221);
@@ -69,7 +69,7 @@ public class ResultTests : GameTest
         Assert.Equal(2222 - Result + " more to unlock new mode", Text("NotifyText"));
 
         PlayerPrefs.SetInt("UnlockedMode1", 1);
-        Launch(1);
+        Launch(7);
         StartRun();
         RunTo(420);
         Assert.InRange(Result, 401, 2221);
@@ -193,7 +193,7 @@ public class ResultTests : GameTest
     {
         PlayerPrefs.SetString("Quests", "14");
         PlayerPrefs.SetString("Quest14", "Break 1 wooden boxes|0|1|0|0|0");
-        Launch(23);
+        Launch(87);
         StartRun();
         int broken = 0;
         Autopilot.Drive(100, () =>

@@ -118,7 +118,7 @@ public class RunTests : GameTest
     [Fact]
     public void J4_TrafficKeepsComingFromPoolsMovesChangesLanesAndStepsUp()
     {
-        Launch(23);
+        Launch(84);
         StartRun();
         int blocks = Host.Objects.Count(o => o.CompareTag("Block"));
         bool aheadBoth = true, laneChange = false;
@@ -141,7 +141,7 @@ public class RunTests : GameTest
     {
         // The run of J8's seed, which passes 2222 m with its one continue.
         PlayerPrefs.SetInt("Top0", 150);
-        Launch(13);
+        Launch(112);
         StartRun();
         Autopilot.Drive(30, () => (int)Metres > 155);
         Autopilot.Drive(100, () => Pc.isDead);
@@ -198,7 +198,7 @@ public class RunTests : GameTest
     [Fact]
     public void J7_CoinsBoxAndNitroPickups()
     {
-        Launch(23);
+        Launch(84);
         StartRun();
         var gains = new HashSet<int>();
         int coins = 0;
@@ -256,7 +256,7 @@ public class RunTests : GameTest
     public void J30_RoadsideMilestonesTopMarkerAndEffects()
     {
         PlayerPrefs.SetInt("Top0", 500);
-        Launch(23);
+        Launch(84);
         Assert.Equal("Top 500M", Obj("TopSign").GetComponent<TMPro.TextMeshPro>().text);
         Assert.Equal(500, Obj("TopDistance").transform.position.x);
         StartRun();
@@ -280,7 +280,7 @@ public class RunTests : GameTest
     [Fact]
     public void GasRule_AnEmptySideGetsItsCanNextUnlessInvincible()
     {
-        Launch(23);
+        Launch(84);
         StartRun();
         var cans = new[] { Bg.L_GasCan, Bg.R_GasCan };
         bool[] empty = { false, false };
@@ -311,7 +311,7 @@ public class RunTests : GameTest
     [Fact]
     public void LaneRule_NextSpawnAvoidsTheStoredLaneAndFullPoolsFallBackToItems()
     {
-        Launch(23);
+        Launch(84);
         StartRun();
         int seenCount = 0, items = 0;
         static bool Full(string pool) => Obj(pool).transform.Cast<Transform>().All(t => t.gameObject.activeSelf);
@@ -350,7 +350,7 @@ public class RunTests : GameTest
     public void NitroRule_BoardsChangeSpeedByTheModesTable()
     {
         PlayerPrefs.SetInt("Mode", 2);
-        Launch(1);
+        Launch(245);
         StartRun();
         DriveTo(600, Boost);
         Until(() => !Gc.speedingUp, 6);
