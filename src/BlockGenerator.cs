@@ -214,8 +214,8 @@ public class BlockGenerator : MonoBehaviour {
         bool retry;
         int tries = 0;
         // If a pool has no inactive object, the loop retries with a fallback type. Cars, blocks
-        // and Block2 fall back to items, and items fall back to cars. After three full pools the
-        // spawn is skipped.
+        // and Block2 fall back to items, and items fall back to cars. When three tries all find
+        // their pool full, this spawn is skipped.
         do {
             retry = false;
             if (obstacle == 1) {
