@@ -105,7 +105,7 @@ public class BlockGenerator : MonoBehaviour {
         int length = prefabCar.Count;
         Transform pool = cars_Pool.transform;
         for (i = 0; i < length; ++i) {
-            obj = Object.Instantiate(prefabCar[i]) as GameObject;
+            obj = Object.Instantiate(prefabCar[i]);
             obj.transform.localPosition = prefabCar[i].transform.localPosition;
             obj.transform.SetParent(pool);
             cars.Add(obj);
@@ -117,7 +117,7 @@ public class BlockGenerator : MonoBehaviour {
         length = prefabBlock.Count;
         pool = blocks_Pool.transform;
         for (i = 0; i < length; ++i) {
-            obj = Object.Instantiate(prefabBlock[i]) as GameObject;
+            obj = Object.Instantiate(prefabBlock[i]);
             obj.transform.SetParent(pool);
             obj.transform.localPosition = prefabBlock[i].transform.localPosition;
             obj.transform.localEulerAngles = prefabBlock[i].transform.localEulerAngles;
@@ -134,7 +134,7 @@ public class BlockGenerator : MonoBehaviour {
         length = prefabBlock2.Count;
         pool = blocks2_Pool.transform;
         for (i = 0; i < length; ++i) {
-            obj = Object.Instantiate(prefabBlock2[i]) as GameObject;
+            obj = Object.Instantiate(prefabBlock2[i]);
             obj.transform.SetParent(pool);
             obj.transform.localPosition = prefabBlock2[i].transform.localPosition;
             blocks2.Add(obj);
@@ -220,9 +220,7 @@ public class BlockGenerator : MonoBehaviour {
             retry = false;
             if (obstacle == 1) {
                 bool available = false;
-                GameObject car;
-                foreach (var c in cars) {
-                    car = c;
+                foreach (var car in cars) {
                     if (!car.active) {
                         available = true;
                         break;
@@ -270,13 +268,11 @@ public class BlockGenerator : MonoBehaviour {
                     }
                     while (coin.active && i < 10);
                     coin.active = true;
-                    coin.transform.position = new Vector3(L_Root + generateDistance, 1.26f, (float)lane);
+                    coin.transform.position = new Vector3(L_Root + generateDistance, 1.26f, lane);
                 }
             } else if (obstacle == 0) {
                 bool available = false;
-                GameObject block;
-                foreach (var b in blocks) {
-                    block = b;
+                foreach (var block in blocks) {
                     if (!block.active) {
                         available = true;
                         break;
@@ -366,9 +362,7 @@ public class BlockGenerator : MonoBehaviour {
                 }
             } else if (obstacle == 4) {
                 bool available = false;
-                GameObject block;
-                foreach (var b in blocks2) {
-                    block = b;
+                foreach (var block in blocks2) {
                     if (!block.active) {
                         available = true;
                         break;
@@ -422,9 +416,7 @@ public class BlockGenerator : MonoBehaviour {
             retry = false;
             if (obstacle == 1) {
                 bool available = false;
-                GameObject car;
-                foreach (var c in cars) {
-                    car = c;
+                foreach (var car in cars) {
                     if (!car.active) {
                         available = true;
                         break;
@@ -465,13 +457,11 @@ public class BlockGenerator : MonoBehaviour {
                     }
                     while (coin.active && i < 10);
                     coin.active = true;
-                    coin.transform.position = new Vector3(R_Root + generateDistance, 1.26f, (float)lane);
+                    coin.transform.position = new Vector3(R_Root + generateDistance, 1.26f, lane);
                 }
             } else if (obstacle == 0) {
                 bool available = false;
-                GameObject block;
-                foreach (var b in blocks) {
-                    block = b;
+                foreach (var block in blocks) {
                     if (!block.active) {
                         available = true;
                         break;
@@ -560,9 +550,7 @@ public class BlockGenerator : MonoBehaviour {
                 }
             } else if (obstacle == 4) {
                 bool available = false;
-                GameObject block;
-                foreach (var b in blocks2) {
-                    block = b;
+                foreach (var block in blocks2) {
                     if (!block.active) {
                         available = true;
                         break;

@@ -10,9 +10,9 @@ public class PlayerController : MonoBehaviour
 		this.cam = Camera.main;
 		this.L_Cars = this.cc.L_cars;
 		this.R_Cars = this.cc.R_cars;
-		int num = PlayerPrefs.GetInt("CarID", 0);
-		this.L_Car = this.L_Cars[num];
-		this.R_Car = this.R_Cars[num];
+		int carID = PlayerPrefs.GetInt("CarID", 0);
+		this.L_Car = this.L_Cars[carID];
+		this.R_Car = this.R_Cars[carID];
 		this.leftMesh = this.L_Car.GetComponentsInChildren<MeshRenderer>();
 		this.rightMesh = this.R_Car.GetComponentsInChildren<MeshRenderer>();
 		this.L_smoke.gameObject.active = true;
@@ -43,10 +43,7 @@ public class PlayerController : MonoBehaviour
 		{
 			BulletTime.Instance.touchText.active = false;
 		}
-		Transform transform2 = this.rightCarsHolder.transform;
-		Vector3 one = Vector3.one;
-		this.leftCarsHolder.transform.localScale = one;
-		transform2.localScale = one;
+		this.rightCarsHolder.transform.localScale = (this.leftCarsHolder.transform.localScale = Vector3.one);
 		this.L_smoke2.gameObject.active = true;
 		this.R_smoke2.gameObject.active = true;
 	}
@@ -178,7 +175,7 @@ public class PlayerController : MonoBehaviour
 	private void DeactiveInvinsibleMode()
 	{
 		base.Invoke("ActiveCollision", 1f);
-		this.moveSpeed = (float)this.speed;
+		this.moveSpeed = this.speed;
 		base.StartCoroutine(this.DecreaseSpeed(this.speed));
 		this.L_Dash.Stop();
 		this.R_Dash.Stop();
@@ -200,13 +197,13 @@ public class PlayerController : MonoBehaviour
 
 	private IEnumerator DecreaseSpeed(int speed)
 	{
-		while (this.moveSpeed > (float)speed)
+		while (this.moveSpeed > speed)
 		{
 			this.moveSpeed -= 0.1f;
 			base.StartCoroutine(this.gc.speedClock.UpdateSpeed((int)this.moveSpeed));
 			yield return null;
 		}
-		this.moveSpeed = (float)speed;
+		this.moveSpeed = speed;
 		yield break;
 	}
 
@@ -267,23 +264,18 @@ public class PlayerController : MonoBehaviour
 		yield return new WaitForSeconds(wait);
 		while (sec > 0f)
 		{
-			bool flag;
 			if (this.leftMesh[0].enabled)
 			{
 				for (int i = 0; i < this.leftMesh.Length; i++)
 				{
-					MeshRenderer meshRenderer = this.leftMesh[i];
-					flag = false;
-					this.rightMesh[i].enabled = (meshRenderer.enabled = flag);
+					this.rightMesh[i].enabled = (this.leftMesh[i].enabled = false);
 				}
 			}
 			else
 			{
 				for (int j = 0; j < this.leftMesh.Length; j++)
 				{
-					MeshRenderer meshRenderer2 = this.leftMesh[j];
-					flag = true;
-					this.rightMesh[j].enabled = (meshRenderer2.enabled = flag);
+					this.rightMesh[j].enabled = (this.leftMesh[j].enabled = true);
 				}
 			}
 			sec -= Time.deltaTime;
@@ -291,9 +283,7 @@ public class PlayerController : MonoBehaviour
 		}
 		for (int k = 0; k < this.leftMesh.Length; k++)
 		{
-			MeshRenderer meshRenderer3 = this.leftMesh[k];
-			bool flag = true;
-			this.rightMesh[k].enabled = (meshRenderer3.enabled = flag);
+			this.rightMesh[k].enabled = (this.leftMesh[k].enabled = true);
 		}
 		this.gc.isResurected = false;
 		yield break;
@@ -307,23 +297,18 @@ public class PlayerController : MonoBehaviour
 			float timer = 1f;
 			while (timer > 0f)
 			{
-				bool flag;
 				if (this.leftMesh[0].enabled)
 				{
 					for (int i = 0; i < this.leftMesh.Length; i++)
 					{
-						MeshRenderer meshRenderer = this.leftMesh[i];
-						flag = false;
-						this.rightMesh[i].enabled = (meshRenderer.enabled = flag);
+						this.rightMesh[i].enabled = (this.leftMesh[i].enabled = false);
 					}
 				}
 				else
 				{
 					for (int j = 0; j < this.leftMesh.Length; j++)
 					{
-						MeshRenderer meshRenderer2 = this.leftMesh[j];
-						flag = true;
-						this.rightMesh[j].enabled = (meshRenderer2.enabled = flag);
+						this.rightMesh[j].enabled = (this.leftMesh[j].enabled = true);
 					}
 				}
 				timer -= Time.deltaTime;
@@ -331,9 +316,7 @@ public class PlayerController : MonoBehaviour
 			}
 			for (int k = 0; k < this.leftMesh.Length; k++)
 			{
-				MeshRenderer meshRenderer3 = this.leftMesh[k];
-				bool flag = true;
-				this.rightMesh[k].enabled = (meshRenderer3.enabled = flag);
+				this.rightMesh[k].enabled = (this.leftMesh[k].enabled = true);
 			}
 		}
 		yield break;
@@ -347,23 +330,18 @@ public class PlayerController : MonoBehaviour
 			float timer = 1.5f;
 			while (timer > 0f)
 			{
-				bool flag;
 				if (this.leftMesh[0].enabled)
 				{
 					for (int i = 0; i < this.leftMesh.Length; i++)
 					{
-						MeshRenderer meshRenderer = this.leftMesh[i];
-						flag = false;
-						this.rightMesh[i].enabled = (meshRenderer.enabled = flag);
+						this.rightMesh[i].enabled = (this.leftMesh[i].enabled = false);
 					}
 				}
 				else
 				{
 					for (int j = 0; j < this.leftMesh.Length; j++)
 					{
-						MeshRenderer meshRenderer2 = this.leftMesh[j];
-						flag = true;
-						this.rightMesh[j].enabled = (meshRenderer2.enabled = flag);
+						this.rightMesh[j].enabled = (this.leftMesh[j].enabled = true);
 					}
 				}
 				timer -= Time.deltaTime;
@@ -371,9 +349,7 @@ public class PlayerController : MonoBehaviour
 			}
 			for (int k = 0; k < this.leftMesh.Length; k++)
 			{
-				MeshRenderer meshRenderer3 = this.leftMesh[k];
-				bool flag = false;
-				this.rightMesh[k].enabled = (meshRenderer3.enabled = flag);
+				this.rightMesh[k].enabled = (this.leftMesh[k].enabled = false);
 			}
 		}
 		yield break;
@@ -465,7 +441,7 @@ public class PlayerController : MonoBehaviour
 	private void L_RayCast(int direction)
 	{
 		RaycastHit raycastHit;
-		Ray ray = new Ray(this.rbLeft.transform.position + new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, (float)direction));
+		Ray ray = new Ray(this.rbLeft.transform.position + new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, direction));
 		if (!this.isDead && Physics.Raycast(ray, out raycastHit, 2f) && raycastHit.collider.tag == "Wall")
 		{
 			this.leftCollide = true;
@@ -475,7 +451,7 @@ public class PlayerController : MonoBehaviour
 	private void R_RayCast(int direction)
 	{
 		RaycastHit raycastHit;
-		Ray ray = new Ray(this.rbRight.transform.position + new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, (float)direction));
+		Ray ray = new Ray(this.rbRight.transform.position + new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, direction));
 		if (!this.isDead && Physics.Raycast(ray, out raycastHit, 2f) && raycastHit.collider.tag == "Wall")
 		{
 			this.rightCollide = true;
