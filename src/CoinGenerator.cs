@@ -4,7 +4,7 @@ public class CoinGenerator : MonoBehaviour
 {
     public static CoinGenerator Instance { get; set;}
     [HideInInspector]
-    public GameObject[] t;
+    public GameObject[] coins;
     /// <summary>
     /// Lane z offsets. Entries 0–1 are on the positive side and 2–3 on the negative side.
     /// </summary>
@@ -18,11 +18,11 @@ public class CoinGenerator : MonoBehaviour
 
             Transform tf = transform;
             // Needs at least 50 children. The first 50 become the coin pool.
-            t = new GameObject[50];
+            coins = new GameObject[50];
             for (int i = 0; i < 50; i++)
             {
-                t[i] = tf.GetChild(i).gameObject;
-                t[i].SetActive(false);
+                coins[i] = tf.GetChild(i).gameObject;
+                coins[i].SetActive(false);
             }
         }
     }
@@ -35,15 +35,15 @@ public class CoinGenerator : MonoBehaviour
         // 322.
         for (int i = 0; i < 50; i++)
         {
-            t[i].SetActive(true);
+            coins[i].SetActive(true);
 
-            var d = Random.Range(0, 2);
-            t[i].transform.localPosition = new Vector3(pos, 1, lane[d]);
+            var laneIndex = Random.Range(0, 2);
+            coins[i].transform.localPosition = new Vector3(pos, 1, lane[laneIndex]);
             i++;
-            t[i].SetActive(true);
+            coins[i].SetActive(true);
 
-            d = Random.Range(2, 4);
-            t[i].transform.localPosition = new Vector3(pos, 1, lane[d]);
+            laneIndex = Random.Range(2, 4);
+            coins[i].transform.localPosition = new Vector3(pos, 1, lane[laneIndex]);
 
             pos += 8;
         }

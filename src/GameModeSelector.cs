@@ -93,21 +93,20 @@ public class GameModeSelector : MonoBehaviour
 		else
 		{
 			int currentPage = ssr.GetCurrentPage();
-			TweenScale component = purchase[currentPage - 1].GetComponent<TweenScale>();
-			component.ResetToBeginning();
-			component.Play();
+			TweenScale bounce = purchase[currentPage - 1].GetComponent<TweenScale>();
+			bounce.ResetToBeginning();
+			bounce.Play();
 		}
 	}
 
 	public void SelectMode(int mode)
 	{
-		int num = mode;
-		mc.Mode(num);
+		mc.Mode(mode);
 		menu.active = true;
-		PlayerPrefs.SetInt("Mode", num);
+		PlayerPrefs.SetInt("Mode", mode);
 		gc.UpdateTop();
-		record.UpdateTop(num);
-		tm.SetTitle(num);
+		record.UpdateTop(mode);
+		tm.SetTitle(mode);
 		modeSelector.active = false;
 	}
 
@@ -123,11 +122,11 @@ public class GameModeSelector : MonoBehaviour
 	{
 		for (int i = 0; i < topDistance.Length; i++)
 		{
-			int @int = PlayerPrefs.GetInt("Top" + i, 0);
-			if (@int != 0)
+			int top = PlayerPrefs.GetInt("Top" + i, 0);
+			if (top != 0)
 			{
-				topDistance[i].text = @int + "m";
-				if (@int >= 3333)
+				topDistance[i].text = top + "m";
+				if (top >= 3333)
 				{
 					certificate[i].active = true;
 				}
@@ -143,28 +142,28 @@ public class GameModeSelector : MonoBehaviour
 			}
 		}
 		mode[0] = true;
-		int int2 = PlayerPrefs.GetInt("Top0", 0);
-		if (int2 >= GameController.FURY_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode1", 0) == 1)
+		int previousTop = PlayerPrefs.GetInt("Top0", 0);
+		if (previousTop >= GameController.FURY_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode1", 0) == 1)
 		{
 			mode[1] = true;
 		}
-		int2 = PlayerPrefs.GetInt("Top1", 0);
-		if (int2 >= GameController.DARK_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode2", 0) == 1)
+		previousTop = PlayerPrefs.GetInt("Top1", 0);
+		if (previousTop >= GameController.DARK_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode2", 0) == 1)
 		{
 			mode[2] = true;
 		}
-		int2 = PlayerPrefs.GetInt("Top2", 0);
-		if (int2 >= GameController.EYE_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode3", 0) == 1)
+		previousTop = PlayerPrefs.GetInt("Top2", 0);
+		if (previousTop >= GameController.EYE_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode3", 0) == 1)
 		{
 			mode[3] = true;
 		}
-		int2 = PlayerPrefs.GetInt("Top3", 0);
-		if (totalMode >= 5 && int2 >= GameController.INVISIBLE_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode4", 0) == 1)
+		previousTop = PlayerPrefs.GetInt("Top3", 0);
+		if (totalMode >= 5 && previousTop >= GameController.INVISIBLE_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode4", 0) == 1)
 		{
 			mode[4] = true;
 		}
-		int2 = PlayerPrefs.GetInt("Top4", 0);
-		if (totalMode >= 6 && int2 >= GameController.TITE_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode5", 0) == 1)
+		previousTop = PlayerPrefs.GetInt("Top4", 0);
+		if (totalMode >= 6 && previousTop >= GameController.TITE_MODE_REQUIRE || PlayerPrefs.GetInt("UnlockedMode5", 0) == 1)
 		{
 			mode[5] = true;
 		}
@@ -299,14 +298,14 @@ public class GameModeSelector : MonoBehaviour
 			int index = ssr.GetCurrentPage();
 			for (int i = 0; i < modePanels.Length; i++)
 			{
-				GameObject gameObject = modePanels[i];
+				GameObject panel = modePanels[i];
 				if (i >= index + 2 || i <= index - 2)
 				{
-					gameObject.active = false;
+					panel.active = false;
 				}
 				else
 				{
-					gameObject.active = true;
+					panel.active = true;
 				}
 			}
 			if (mode[index])

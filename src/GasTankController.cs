@@ -35,10 +35,10 @@ public class GasTankController : MonoBehaviour
 
 	private void L_UpdateTank(int level)
 	{
-		bool flag = false;
+		bool isLow = false;
 		if (level < 3)
 		{
-			flag = true;
+			isLow = true;
 		}
 		for (int i = level + 1; i < L_GasLevel.Length; i++)
 		{
@@ -47,7 +47,7 @@ public class GasTankController : MonoBehaviour
 		for (; level >= 0; level--)
 		{
 			L_GasLevel[level].gameObject.active = true;
-			if (flag)
+			if (isLow)
 			{
 				L_GasLevel[level].texture = emptyTank;
 			}
@@ -67,10 +67,10 @@ public class GasTankController : MonoBehaviour
 
 	private void R_UpdateTank(int level)
 	{
-		bool flag = false;
+		bool isLow = false;
 		if (level < 3)
 		{
-			flag = true;
+			isLow = true;
 		}
 		for (int i = level + 1; i < R_GasLevel.Length; i++)
 		{
@@ -79,7 +79,7 @@ public class GasTankController : MonoBehaviour
 		for (; level >= 0; level--)
 		{
 			R_GasLevel[level].gameObject.active = true;
-			if (flag)
+			if (isLow)
 			{
 				R_GasLevel[level].texture = emptyTank;
 			}

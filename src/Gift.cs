@@ -16,17 +16,17 @@ public class Gift : MonoBehaviour
 
 	private void Start()
 	{
-		long num = Convert.ToInt64(PlayerPrefs.GetString("Time", "0"));
-		if (num == 0L)
+		long savedTime = Convert.ToInt64(PlayerPrefs.GetString("Time", "0"));
+		if (savedTime == 0L)
 		{
 			PlayerPrefs.SetString("Time", DateTime.Now.ToBinary().ToString());
 			PlayerPrefs.Save();
-			num = Convert.ToInt64(PlayerPrefs.GetString("Time"));
-			lastTime = DateTime.FromBinary(num);
+			savedTime = Convert.ToInt64(PlayerPrefs.GetString("Time"));
+			lastTime = DateTime.FromBinary(savedTime);
 		}
 		else
 		{
-			lastTime = DateTime.FromBinary(num);
+			lastTime = DateTime.FromBinary(savedTime);
 		}
 		Check();
 	}
@@ -39,16 +39,16 @@ public class Gift : MonoBehaviour
 	{
 		DateTime now = DateTime.Now;
 		TimeSpan timeSpan = now.Subtract(lastTime);
-		double num = (double)waitingTime - timeSpan.TotalMinutes;
-		if (num < 0.0)
+		double minutesLeft = waitingTime - timeSpan.TotalMinutes;
+		if (minutesLeft < 0.0)
 		{
-			num = 0.0;
+			minutesLeft = 0.0;
 		}
-		if (num == 0.0)
+		if (minutesLeft == 0.0)
 		{
 			GetGift();
 		}
-		if (timeSpan.TotalMinutes >= (double)waitingTime)
+		if (timeSpan.TotalMinutes >= waitingTime)
 		{
 			return true;
 		}
