@@ -179,10 +179,10 @@ public class AIController2 : MonoBehaviour {
                     rb.isKinematic = false;
                     rb.constraints = RigidbodyConstraints.None;
 
-                    Vector3 pos2 = pos;
-                    pos2 += new Vector3(Random.Range(-1, 2) / 2f, Random.Range(-1, 2) / 2f, Random.Range(-1, 2) / 2f);
+                    Vector3 hitPoint = pos;
+                    hitPoint += new Vector3(Random.Range(-1, 2) / 2f, Random.Range(-1, 2) / 2f, Random.Range(-1, 2) / 2f);
 
-                    rb.AddForceAtPosition(new Vector3(90, 37, Random.Range(-25, 25)), pos2, ForceMode.Impulse);
+                    rb.AddForceAtPosition(new Vector3(90, 37, Random.Range(-25, 25)), hitPoint, ForceMode.Impulse);
                 }
 
                 Invoke("SetDead", 0.1f);

@@ -75,8 +75,8 @@ public class BrokenCarController : MonoBehaviour
         float distance = meteorite.position.x - player.localPosition.x + 17;
         // The drop starts once the gap falls below 1.13 × moveSpeed, so a faster player triggers
         // it from further away. For example, moveSpeed 20 gives 22.6.
-        float s = 1.13f * pc.moveSpeed;
-        while (distance >= s)
+        float dropDistance = 1.13f * pc.moveSpeed;
+        while (distance >= dropDistance)
         {
             _transform.position += new Vector3(0.25f, 0, 0);
             distance = _transform.position.x - 30 - player.localPosition.x + 17;

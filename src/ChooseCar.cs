@@ -41,13 +41,13 @@ public class ChooseCar : MonoBehaviour
         CharacterPrice();
 
         // The saved CarID must be a valid index into both car arrays.
-        int a = PlayerPrefs.GetInt("CarID", 0);
-        L_cars[a].SetActive(true);
-        R_cars[a].SetActive(true);
+        int carID = PlayerPrefs.GetInt("CarID", 0);
+        L_cars[carID].SetActive(true);
+        R_cars[carID].SetActive(true);
 
-        GetCarValue(a);
+        GetCarValue(carID);
         coin.text = PlayerPrefs.GetInt("Coin", 0) + "<size=170><sprite=0>";
-        index = a;
+        index = carID;
 
         StartCoroutine(Running());
     }
@@ -81,8 +81,8 @@ public class ChooseCar : MonoBehaviour
         // stays free across sessions.
         for(int i = 0; i < L_cars.Length;i++)
         {
-            string s = "CarID-" + i;
-            price[i] = PlayerPrefs.GetInt(s ,price[i]);
+            string key = "CarID-" + i;
+            price[i] = PlayerPrefs.GetInt(key ,price[i]);
         }    
     }
 
@@ -112,18 +112,18 @@ public class ChooseCar : MonoBehaviour
         holder.SetActive(false);
         CharacterPrice();
 
-        int a = PlayerPrefs.GetInt("CarID", 0);
-        index = a;
+        int carID = PlayerPrefs.GetInt("CarID", 0);
+        index = carID;
 
         // Offsets the strip so the saved car sits at x 0. For example, car 3 with spacing 20 gives
         // root -60, and car 3 lands at 0.
-        root = -a*spacing;
-        int a1 = 4;//police
-        int a2 = 6;//truck
-        int a3 = 9;//racing
+        root = -carID*spacing;
+        int firstPolice = 4;
+        int firstTruck = 6;
+        int firstRacing = 9;
         int i;
         //Normal Mode
-        for (i = 0; i < a1; i++)
+        for (i = 0; i < firstPolice; i++)
         {
             L_cars[i].SetActive(true);
             R_cars[i].SetActive(true);
@@ -132,7 +132,7 @@ public class ChooseCar : MonoBehaviour
             carCount = i;
         }
         //Police Mode - Show police car
-        for (i = a1; i < a2 && gms.mode[1]; i++)
+        for (i = firstPolice; i < firstTruck && gms.mode[1]; i++)
         {
             L_cars[i].SetActive(true);
             R_cars[i].SetActive(true);
@@ -141,7 +141,7 @@ public class ChooseCar : MonoBehaviour
             carCount = i;
         }
         //Show truck of truck mode
-        for (i = a2; i < a3 && gms.mode[2]; i++)
+        for (i = firstTruck; i < firstRacing && gms.mode[2]; i++)
         {
             L_cars[i].SetActive(true);
             R_cars[i].SetActive(true);
@@ -241,14 +241,14 @@ public class ChooseCar : MonoBehaviour
     void Buy()
     {
         OtherSFXPlayer.PlaySFX(5);
-        var a = PlayerPrefs.GetInt("Coin", 0);
+        var coins = PlayerPrefs.GetInt("Coin", 0);
 
         // With too few coins, nothing changes beyond the sound.
-        if(a >= price[index])
+        if(coins >= price[index])
         {
             // Deducts the coins, then marks the car owned both in memory and in PlayerPrefs, and
             // selects it. The picker stays open.
-            PlayerPrefs.SetInt("Coin", a - price[index]);
+            PlayerPrefs.SetInt("Coin", coins - price[index]);
             price[index] = 0;
             UpdatePrice(index);
             coin.text = PlayerPrefs.GetInt("Coin", 0) + "<size=90><sprite=0>";

@@ -107,11 +107,11 @@ public class CollideDetection : MonoBehaviour
             rb.velocity = Vector3.zero;
             rb.freezeRotation = true;
             pc.isDead = true;
-            var c = CameraFollow.Instance.Shake(0.30f, 0.25f);
+            var shake = CameraFollow.Instance.Shake(0.30f, 0.25f);
             // stop is set before starting. A Shake already running aborts and the new one does
             // nothing. If none was running, the new one clears stop and shakes.
             CameraFollow.Instance.stop = true;
-            StartCoroutine(c);
+            StartCoroutine(shake);
 			if (gameObject.CompareTag("LeftPlayer"))
 			{
 			    pc.L_Crash(); 

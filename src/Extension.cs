@@ -144,20 +144,20 @@ public class Extension : MonoBehaviour
 	{
 		FireBaseManager.Instance.LogPurchaseItem(item);
 
-		GameObject obj = mc.misc.transform.GetChild(4).gameObject;
+		GameObject store = mc.misc.transform.GetChild(4).gameObject;
 		
 		if(item.Equals("rr_2000coins")){
-			obj.active = false;
+			store.active = false;
 			mc.holder.active = true;
 			gift.GetComponent<GiftAnimation>().Set(200);
 		}
 		else if(item.Equals("rr_5000coins")){
-			obj.active = false;
+			store.active = false;
 			mc.holder.active = true;
 			gift.GetComponent<GiftAnimation>().Set(500);
 		}
 		else if(item.Equals("rr_15000coins")){
-			obj.active = false;
+			store.active = false;
 			mc.holder.active = true	;
 			gift.GetComponent<GiftAnimation>().Set(1500);
 		}

@@ -344,21 +344,21 @@ public class GameController : MonoBehaviour
         Result_DistanceMeter2.text = travelDistance + "m";
         Result_TopDistance2.text = "TOP " + top + "m";
         //update quest
-        bool tut = false;
+        bool questFinished = false;
         Quest.Q quest = Quest.Instance.CheckQuest(0);
         if (!isFinishedMission[0] && quest != null && travelDistance >= quest.km)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(quest.discription);
-            var a1 = quest.time.ToString();
-            var a2 = (quest.time - 1).ToString();
-            sb.Replace(a1, a2, 14, 5);
+            var oldCount = quest.time.ToString();
+            var newCount = (quest.time - 1).ToString();
+            sb.Replace(oldCount, newCount, 14, 5);
             quest.time--;
             quest.discription = sb.ToString();
             if (quest.time == 0)
             {
                 Quest.Instance.SetFinished(0);
-                tut = true;
+                questFinished = true;
             }
             else
                 canSave = true;
@@ -371,15 +371,15 @@ public class GameController : MonoBehaviour
                 Log.Instance.crashFireTruck = 0;
                 StringBuilder sb = new StringBuilder();
                 sb.Append(quest.discription);
-                var a1 = quest.time.ToString();
-                var a2 = (quest.time - 1).ToString();
-                sb.Replace(a1, a2);
+                var oldCount = quest.time.ToString();
+                var newCount = (quest.time - 1).ToString();
+                sb.Replace(oldCount, newCount);
                 quest.time--;
                 quest.discription = sb.ToString();
                 if (quest.time <= 0)
                 {
                     Quest.Instance.SetFinished(1);
-                    tut = true;
+                    questFinished = true;
                 }
                 else
                     canSave = true;
@@ -392,15 +392,15 @@ public class GameController : MonoBehaviour
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append(quest.discription);
-                var a1 = quest.time.ToString();
-                var a2 = (quest.time - 1).ToString();
-                sb.Replace(a1, a2);
+                var oldCount = quest.time.ToString();
+                var newCount = (quest.time - 1).ToString();
+                sb.Replace(oldCount, newCount);
                 quest.time--;
                 quest.discription = sb.ToString();
                 if (quest.time == 0)
                 {
                     Quest.Instance.SetFinished(2);
-                    tut = true;
+                    questFinished = true;
                 }
                 else
                     canSave = true;
@@ -412,7 +412,7 @@ public class GameController : MonoBehaviour
             if (totalCoin == quest.coin)
             {
                 Quest.Instance.SetFinished(3);
-                tut = true;
+                questFinished = true;
             }
         }
         if ((quest = Quest.Instance.CheckQuest(4)) != null)
@@ -422,15 +422,15 @@ public class GameController : MonoBehaviour
                 Log.Instance.resurectTime = 0;
                 StringBuilder sb = new StringBuilder();
                 sb.Append(quest.discription);
-                var a1 = quest.resurectTime.ToString();
-                var a2 = (quest.resurectTime - 1).ToString();
-                sb.Replace(a1, a2);
+                var oldCount = quest.resurectTime.ToString();
+                var newCount = (quest.resurectTime - 1).ToString();
+                sb.Replace(oldCount, newCount);
                 quest.resurectTime--;
                 quest.discription = sb.ToString();
                 if (quest.resurectTime <= 0)
                 {
                     Quest.Instance.SetFinished(4);
-                    tut = true;
+                    questFinished = true;
                 }
                 else
                     canSave = true;
@@ -442,15 +442,15 @@ public class GameController : MonoBehaviour
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append(quest.discription);
-                var a1 = quest.time.ToString();
-                var a2 = (quest.time - 1).ToString();
-                sb.Replace(a1, a2);
+                var oldCount = quest.time.ToString();
+                var newCount = (quest.time - 1).ToString();
+                sb.Replace(oldCount, newCount);
                 quest.time--;
                 quest.discription = sb.ToString();
                 if (quest.time <= 0)
                 {
                     Quest.Instance.SetFinished(5);
-                    tut = true;
+                    questFinished = true;
                 }
                 else
                     canSave = true;
@@ -463,15 +463,15 @@ public class GameController : MonoBehaviour
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append(quest.discription);
-                var a1 = quest.time.ToString();
-                var a2 = (quest.time - 1).ToString();
-                sb.Replace(a1, a2);
+                var oldCount = quest.time.ToString();
+                var newCount = (quest.time - 1).ToString();
+                sb.Replace(oldCount, newCount);
                 quest.time--;
                 quest.discription = sb.ToString();
                 if (quest.time <= 0)
                 {
                     Quest.Instance.SetFinished(6);
-                    tut = true;
+                    questFinished = true;
                 }
                 else
                     canSave = true;
@@ -484,7 +484,7 @@ public class GameController : MonoBehaviour
                 if (!isFinishedMission[i] && mode == i - 7 && travelDistance >= quest.km)
                 {
                     Quest.Instance.SetFinished(i);
-                    tut = true;
+                    questFinished = true;
                     isFinishedMission[i] = true;
                 }
             }
@@ -493,24 +493,24 @@ public class GameController : MonoBehaviour
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(quest.discription);
-            int check;
+            int remaining;
             if (totalMeter == 0) {
-                check = quest.km - travelDistance;
+                remaining = quest.km - travelDistance;
                 totalMeter = travelDistance;
             }
             else
-                check = quest.km - (travelDistance - totalMeter);
-            if (check < 0)
-                check = 0;
-            var a1 = quest.km.ToString();
-            var a2 = check.ToString();
-            sb.Replace(a1, a2);
-            quest.km = check;
+                remaining = quest.km - (travelDistance - totalMeter);
+            if (remaining < 0)
+                remaining = 0;
+            var oldCount = quest.km.ToString();
+            var newCount = remaining.ToString();
+            sb.Replace(oldCount, newCount);
+            quest.km = remaining;
             quest.discription = sb.ToString();
             if (quest.km == 0)
             {
                 Quest.Instance.SetFinished(13);
-                tut = true;
+                questFinished = true;
             }
                 else
                     canSave = true;
@@ -518,32 +518,32 @@ public class GameController : MonoBehaviour
         if (!isFinishedMission[14] && (quest = Quest.Instance.CheckQuest(14)) != null && Log.Instance.boxCount >=1) {
             StringBuilder sb = new StringBuilder();
             sb.Append(quest.discription);
-            string a1 = String.Empty;
-            string a2 = String.Empty;
+            string oldCount = String.Empty;
+            string newCount = String.Empty;
             if (quest.time - Log.Instance.boxCount < 0)
             {
-                a1 = quest.time.ToString();
-                a2 = "0";
+                oldCount = quest.time.ToString();
+                newCount = "0";
             }
             else
             {
-                a1 = quest.time.ToString();
-                a2 = (quest.time - Log.Instance.boxCount).ToString();
+                oldCount = quest.time.ToString();
+                newCount = (quest.time - Log.Instance.boxCount).ToString();
             }
-            sb.Replace(a1, a2, 0, 10);
+            sb.Replace(oldCount, newCount, 0, 10);
             quest.time -= Log.Instance.boxCount;
             quest.discription = sb.ToString();
             Log.Instance.boxCount = 0;
             if (quest.time <= 0)
             {
                 Quest.Instance.SetFinished(14);
-                tut = true;
+                questFinished = true;
             }
             else
                 canSave = true;
             isFinishedMission[14] = true;
         }
-        if (tut)
+        if (questFinished)
             Quest.Instance.Open();
     }
     public void DoubleCoin()
@@ -709,26 +709,26 @@ public class GameController : MonoBehaviour
                     yield return new WaitForSeconds(0.05f);
                 }
             }
-            bool check = false;
-            bool check2 = false;
+            bool stopped = false;
+            bool wentInvisible = false;
             while (timer > 0)
             {
                 timer -= Time.deltaTime;
-                if (timer <= 1.5f && !check2 && mode == 4)
+                if (timer <= 1.5f && !wentInvisible && mode == 4)
                 {
                     StartCoroutine(pc.InvisibleMode());
-                    check2 = true;
+                    wentInvisible = true;
                 }
                 if (isResurected || isGoingSlow)
                 {//tat ca cac lan goi ham  NitroBoost se bi dung
                     CameraFollow.Instance.StopAll();
-                    check = true;
+                    stopped = true;
                     pc.moveSpeed = currentSpeed;
                     break;
                 }
                 yield return null;
             }
-            if (!check)
+            if (!stopped)
             {
                 if (currentSpeed <= to)
                 {
@@ -775,19 +775,19 @@ public class GameController : MonoBehaviour
                 StartCoroutine(speedClock.UpdateSpeed((int)pc.moveSpeed));
                 yield return new WaitForSeconds(0.05f);
             }
-            bool check = false;
+            bool stopped = false;
             while (timer > 0)
             {
                 timer -= Time.deltaTime;
                 if (isResurected)
                 {
-                    check = true;
+                    stopped = true;
                     pc.moveSpeed = currentSpeed;
                     break;
                 }
                 yield return null;
             }
-            if (!check)
+            if (!stopped)
             {
                 while (pc.moveSpeed < currentSpeed)
                 {

@@ -75,8 +75,8 @@ public class Log : MonoBehaviour {
 	} 
 
 	public void SetAdCountForToday() {
-		Day tmp = listDay [listDay.Count - 1];
-		tmp.adPerDay ++;
+		Day today = listDay [listDay.Count - 1];
+		today.adPerDay ++;
 	}
 
 	public float GetAdRate() {
@@ -153,11 +153,11 @@ public class Log : MonoBehaviour {
 
 	// get date for last time play this game
 	public DateTime GetLastTimePlay() {
-		string tmp = PlayerPrefs.GetString ("LastTime", string.Empty);
-		if (tmp != string.Empty) {
-			long temp = Convert.ToInt64 (tmp);
+		string savedTime = PlayerPrefs.GetString ("LastTime", string.Empty);
+		if (savedTime != string.Empty) {
+			long binary = Convert.ToInt64 (savedTime);
 
-			lastTime = DateTime.FromBinary (temp);
+			lastTime = DateTime.FromBinary (binary);
 		}
 		return lastTime;
 	}

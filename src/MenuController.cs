@@ -75,11 +75,11 @@ public class MenuController : MonoBehaviour {
 		}
 
 		now = System.DateTime.Now;
-		string tmp = PlayerPrefs.GetString ("LastTime", string.Empty);
-		if (tmp != string.Empty)
+		string savedTime = PlayerPrefs.GetString ("LastTime", string.Empty);
+		if (savedTime != string.Empty)
 		{
-			long temp = Convert.ToInt64(tmp);
-			lastTime = DateTime.FromBinary(temp);
+			long binary = Convert.ToInt64(savedTime);
+			lastTime = DateTime.FromBinary(binary);
 
 			if (lastTime.Date.CompareTo (now.Date) < 0) {
 				lastTime = System.DateTime.Now;
@@ -162,9 +162,9 @@ public class MenuController : MonoBehaviour {
 	}
 
 	public void FreeCoin() {
-		GameObject tryBtn = this.misc.transform.GetChild (4).gameObject;
-		if (tryBtn.active) {
-			tryBtn.active = false;
+		GameObject store = this.misc.transform.GetChild (4).gameObject;
+		if (store.active) {
+			store.active = false;
 		}
 		holder.active = true;
 		giftPanel.active = true;
@@ -288,7 +288,7 @@ public class MenuController : MonoBehaviour {
 		RenderSettings.ambientEquatorColor = new Color(0, 0, 0);
 		RenderSettings.ambientGroundColor = new Color (1, 1, 1);
 
-		int[,] invisibleModeData = new int[,] {
+		int[,] modeData = new int[,] {
 			//Change Lane Rate | Change Lane 2 Rate | Invisible Rate | Move Speed | Distance Delta | Coin Rate | Box Rate
 			{10,		0,					0,				45,			40,			10,		0},// infinite
 			{80,		0,					0,			60,			39,			25,	    0},// obstacle
@@ -298,13 +298,13 @@ public class MenuController : MonoBehaviour {
 			{20,		0,					0,			50,			39,			10,			0}
 		};
 
-		gc.changeLaneRate = invisibleModeData [mode, 0];
-		gc.changeLaneRate2 = invisibleModeData [mode, 1];
-		gc.invisibleRate = invisibleModeData [mode, 2];
-		gc.moveSpeed = invisibleModeData [mode, 3];
-		bg.distance_delta = invisibleModeData [mode, 4];
-		gc.coinRate = invisibleModeData [mode, 5];
-		gc.boxRate = invisibleModeData [mode, 6];
+		gc.changeLaneRate = modeData [mode, 0];
+		gc.changeLaneRate2 = modeData [mode, 1];
+		gc.invisibleRate = modeData [mode, 2];
+		gc.moveSpeed = modeData [mode, 3];
+		bg.distance_delta = modeData [mode, 4];
+		gc.coinRate = modeData [mode, 5];
+		gc.boxRate = modeData [mode, 6];
 
 		if (index == 0) {
 			tp.to = new Vector3(-11.52f, 32.99f, -5.78f);

@@ -56,9 +56,9 @@ public class MeteoriteController : MonoBehaviour {
 			warning.position = to;
 
 			float distance = transform.position.x - player.localPosition.x + 17;
-			float s = 1.13f * pc.moveSpeed;
+			float dropDistance = 1.13f * pc.moveSpeed;
 
-			while (distance >= s + 10) {
+			while (distance >= dropDistance + 10) {
 				if (warning.gameObject.active) {
 					warning.gameObject.active = false;
 				} else {

@@ -83,16 +83,16 @@ public class Quest : MonoBehaviour
 
     static Q Parse(int id, string line)
     {
-        string[] f = line.Split('|');
+        string[] fields = line.Split('|');
         return new Q
         {
             id = id,
-            discription = f[0],
-            km = int.Parse(f[1]),
-            time = int.Parse(f[2]),
-            coin = int.Parse(f[3]),
-            resurectTime = int.Parse(f[4]),
-            finished = f.Length > 5 && f[5] == "1"
+            discription = fields[0],
+            km = int.Parse(fields[1]),
+            time = int.Parse(fields[2]),
+            coin = int.Parse(fields[3]),
+            resurectTime = int.Parse(fields[4]),
+            finished = fields.Length > 5 && fields[5] == "1"
         };
     }
 

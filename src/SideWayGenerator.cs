@@ -49,33 +49,33 @@ public class SideWayGenerator : MonoBehaviour
         {
             Handle.SetActiveSafe(blocks_City[i], false);
         }
-        Vector3 temp = transform.position;
-        root = (int)temp.x;
+        Vector3 origin = transform.position;
+        root = (int)origin.x;
         // A saved map outside 0-3 leaves every block hidden.
         map = PlayerPrefs.GetInt("Map", 0);
         if (map == 0)
         {
             int r = Random.Range(0, blocks_Forest.Length);
             blocks_Forest[r].active = true;
-            blocks_Forest[r].transform.position = new Vector3(root, temp.y, temp.z);
+            blocks_Forest[r].transform.position = new Vector3(root, origin.y, origin.z);
         }
         else if (map == 1)
         {
             int r = Random.Range(0, blocks_Beach.Length);
             blocks_Beach[r].active = true;
-            blocks_Beach[r].transform.position = new Vector3(root, temp.y, temp.z);
+            blocks_Beach[r].transform.position = new Vector3(root, origin.y, origin.z);
         }
         else if (map == 2)
         {
             int r = Random.Range(0, blocks_Desert.Length);
             blocks_Desert[r].active = true;
-            blocks_Desert[r].transform.position = new Vector3(root, temp.y, temp.z);
+            blocks_Desert[r].transform.position = new Vector3(root, origin.y, origin.z);
         }
         else if (map == 3)
         {
             int r = Random.Range(0, blocks_City.Length);
             blocks_City[r].active = true;
-            blocks_City[r].transform.position = new Vector3(root, temp.y, temp.z);
+            blocks_City[r].transform.position = new Vector3(root, origin.y, origin.z);
         }
     }
 

@@ -32,39 +32,39 @@ public class SmokeEffect : MonoBehaviour
 
         if (turn == 0)
         {
-            GameObject temp = Instantiate(smoke, transform.position + new Vector3(0, -0.5f, 0.8f), Quaternion.identity);
-            temp.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+            GameObject puff = Instantiate(smoke, transform.position + new Vector3(0, -0.5f, 0.8f), Quaternion.identity);
+            puff.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             // Each puff grows to its target scale over 0.6 seconds. With gaps of 0.02-0.04 s, many
             // puffs are growing at once.
-            TweenScale.Begin(temp, 0.6f, new Vector3(0.6f, 0.6f, 0.6f));
+            TweenScale.Begin(puff, 0.6f, new Vector3(0.6f, 0.6f, 0.6f));
             time = 0.04f;
         }
         else if (turn == 1)
         {
-            GameObject temp = Instantiate(smoke, transform.position + new Vector3(0, -0.2f, 0f), Quaternion.identity);
-            temp.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
-            TweenScale.Begin(temp, 0.6f, new Vector3(0.7f, 0.7f, 0.7f));
+            GameObject puff = Instantiate(smoke, transform.position + new Vector3(0, -0.2f, 0f), Quaternion.identity);
+            puff.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
+            TweenScale.Begin(puff, 0.6f, new Vector3(0.7f, 0.7f, 0.7f));
             time = 0.03f;
         }
         else if (turn == 2)
         {
-            GameObject temp = Instantiate(smoke, transform.position + new Vector3(0, -0.4f, -0.5f), Quaternion.identity);
-            temp.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
-            TweenScale.Begin(temp, 0.6f, new Vector3(0.5f, 0.5f, 0.5f));
+            GameObject puff = Instantiate(smoke, transform.position + new Vector3(0, -0.4f, -0.5f), Quaternion.identity);
+            puff.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+            TweenScale.Begin(puff, 0.6f, new Vector3(0.5f, 0.5f, 0.5f));
             time = 0.04f;
         }
         else if (turn == 3)
         {
-            GameObject temp = Instantiate(smoke, transform.position + new Vector3(0, -0.5f, 0.8f), Quaternion.identity);
-            temp.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
-            TweenScale.Begin(temp, 0.6f, new Vector3(0.6f, 0.6f, 0.6f));
+            GameObject puff = Instantiate(smoke, transform.position + new Vector3(0, -0.5f, 0.8f), Quaternion.identity);
+            puff.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
+            TweenScale.Begin(puff, 0.6f, new Vector3(0.6f, 0.6f, 0.6f));
             time = 0.02f;
         }
         else if (turn == 4)
         {
-            GameObject temp = Instantiate(smoke, transform.position + new Vector3(0, -0.2f, 0f), Quaternion.identity);
-            temp.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
-            TweenScale.Begin(temp, 0.6f, new Vector3(0.7f, 0.7f, 0.7f));
+            GameObject puff = Instantiate(smoke, transform.position + new Vector3(0, -0.2f, 0f), Quaternion.identity);
+            puff.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
+            TweenScale.Begin(puff, 0.6f, new Vector3(0.7f, 0.7f, 0.7f));
             time = 0.02f;
         }
         turn++;

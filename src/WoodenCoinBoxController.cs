@@ -31,9 +31,9 @@ public class WoodenCoinBoxController : MonoBehaviour
         while (i > 0)
         {
             i--;
-            GameObject temp = Instantiate(coin);
-            coins.Add(temp.GetComponent<Rigidbody>());
-            temp.active = false;
+            GameObject coinObject = Instantiate(coin);
+            coins.Add(coinObject.GetComponent<Rigidbody>());
+            coinObject.active = false;
         }
     }
     private void OnEnable()
