@@ -7,7 +7,7 @@ using Xunit;
 public class MenuTests : GameTest
 {
     [Fact]
-    public void J1_MenuShowsTopCoinsGiftAndThemeThenFades()
+    public void MenuShowsTopCoinsGiftAndThemeThenFades()
     {
         Assert.Equal("0M", Text("MenuTop"));
         Assert.Equal("0", Text("MenuCoin"));

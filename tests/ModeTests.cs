@@ -30,7 +30,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J14_EyeInTheSkyCountsDownFlipsAndReversesSteering()
+    public void EyeInTheSkyCountsDownFlipsAndReversesSteering()
     {
         Play(3);
         StartRun();
@@ -58,7 +58,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J14_EyeInTheSkyTutorialFlipsInSlowMotion()
+    public void EyeInTheSkyTutorialFlipsInSlowMotion()
     {
         PlayerPrefs.SetInt("Mode", 3);
         PlayerPrefs.SetInt("UnlockedMode3", 1);
@@ -70,7 +70,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J14_EyeInTheSkyStaysStillOnceCrashed()
+    public void EyeInTheSkyStaysStillOnceCrashed()
     {
         Play(3);
         StartRun();
@@ -82,7 +82,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J14_InvisibleModeHidesCarsAndTraffic()
+    public void InvisibleModeHidesCarsAndTraffic()
     {
         Play(4);
         StartRun();
@@ -107,7 +107,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J14_Mode5DropsItsOwnObstaclesWithoutTheCrowd()
+    public void Mode5DropsItsOwnObstaclesWithoutTheCrowd()
     {
         Play(5, 1);
         var music = Find<Music>();
@@ -163,7 +163,7 @@ public class ModeTests : GameTest
         && c.transform.position.x - Obj("LeftCar").transform.position.x is > 30 and < 60);
 
     [Fact]
-    public void J25_FpsLabel()
+    public void FpsLabelShowsFrameTimeAndRate()
     {
         Wait(2);
         Assert.Contains("16.7 ms (60 fps)", Host.GuiLabels);
@@ -171,7 +171,7 @@ public class ModeTests : GameTest
 
     // A store that takes the money: only tests may make a purchase succeed.
     [Fact]
-    public void J27_AdsPurchasesAndUnlocksAreRecorded()
+    public void AdsPurchasesAndUnlocksAreRecorded()
     {
         PlayerPrefs.SetInt("FURY_MODE", 1);
         Launch();
@@ -187,7 +187,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J28_MusicPerModeNewBestResultAndEffects()
+    public void MusicPerModeNewBestResultAndEffects()
     {
         PlayerPrefs.SetInt("Top0", 150);
         Launch();
@@ -205,7 +205,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J28_MutedRunPlaysNoEffectsAndFarFromTopGetsTheOtherResultMusic()
+    public void MutedRunPlaysNoEffectsAndFarFromTopGetsTheOtherResultMusic()
     {
         PlayerPrefs.SetInt("Top0", 5000);
         Launch();
@@ -218,7 +218,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J31_ShowBestSlidesInHoldsAndLeaves()
+    public void ShowBestSlidesInHoldsAndLeaves()
     {
         var best = new GameObject("Best").AddComponent<ShowBest>();
         best.transform.localPosition = new Vector3(-700, 0, 0);
@@ -232,7 +232,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J31_GasTankDrainsRefillsAndRunsOut()
+    public void GasTankDrainsRefillsAndRunsOut()
     {
         // Nothing places the tank: it is made here beside the menu's player, whose cars are not dead.
         var go = new GameObject("GasTank");
@@ -260,7 +260,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J31_CheckDayAddsTodayKeepsNineteenDaysAndSaves()
+    public void CheckDayAddsTodayKeepsNineteenDaysAndSaves()
     {
         var log = Log.Instance;
         var now = DateTime.Now;
@@ -275,7 +275,7 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void J31_BlockGeneratorResetPlacesBothRootsAtThePlayer()
+    public void BlockGeneratorResetPlacesBothRootsAtThePlayer()
     {
         StartRun();
         Autopilot.Drive(3);

@@ -32,7 +32,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J8_NewBestWithCoinTrailThenNextModeUnlockedPopsUpAndIsSelected()
+    public void NewBestWithCoinTrailThenNextModeUnlockedPopsUpAndIsSelected()
     {
         PlayerPrefs.SetInt("Top0", 150);
         Launch(112);
@@ -77,7 +77,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J9_ContinueAdResumesTheRunWithAnInvincibleDashOncePerRun()
+    public void ContinueAdResumesTheRunWithAnInvincibleDashOncePerRun()
     {
         StartRun();
         RunTo(100);
@@ -97,7 +97,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J10_DoubleAdAddsTheEarnedCoinsTimesTheShownMultiplier()
+    public void DoubleAdAddsTheEarnedCoinsTimesTheShownMultiplier()
     {
         StartRun();
         RunTo(int.MaxValue);
@@ -113,7 +113,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J11_RestartGoesIntoANewRunHomeStopsAtTheMenuAndTheSixthRestartShowsAnInterstitial()
+    public void RestartGoesIntoANewRunHomeStopsAtTheMenuAndTheSixthRestartShowsAnInterstitial()
     {
         int ads = Advertisement.shown;
         StartRun();
@@ -146,7 +146,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J12_PauseFreezesTheRunAndLowersTheMusicUntilTheNextPause()
+    public void PauseFreezesTheRunAndLowersTheMusicUntilTheNextPause()
     {
         StartRun();
         Autopilot.Drive(10, () => !BulletTime.Instance.isBulletTime);
@@ -170,7 +170,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J18_QuestCountersGoDownRunByRunAndAFinishedQuestOpensThePanel()
+    public void QuestCountersGoDownRunByRunAndAFinishedQuestOpensThePanel()
     {
         PlayerPrefs.SetString("Quests", "0");
         PlayerPrefs.SetString("Quest0", "Reach 150m in 2 runs|150|2|0|0|0");
@@ -229,7 +229,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J24_ScreenshotsAreNumberedFilesAndTheCounterIsSaved()
+    public void ScreenshotsAreNumberedFilesAndTheCounterIsSaved()
     {
         StartRun();
         Host.PressKey("n");
@@ -245,7 +245,7 @@ public class ResultTests : GameTest
     }
 
     [Fact]
-    public void J26_PlayerLogCountsPlaysAdsAndInvitesAndKeepsTheDayList()
+    public void PlayerLogCountsPlaysAdsAndInvitesAndKeepsTheDayList()
     {
         Assert.Equal(1, Log.Instance.playerType);
         Wait(1.5f);

@@ -62,7 +62,7 @@ public class RunTests : GameTest
     {
         for (int i = 0; i < 60 * 200 && Metres < metres && !Pc.isDead; i++)
         {
-            Autopilot.Drive(1f / 60);
+            Autopilot.Drive(Host.FrameTime);
             Watch();
             each?.Invoke();
         }
@@ -76,7 +76,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J2_StartDrivesBothCarsCountsMeterShowsClockQuestsAndIntro()
+    public void StartDrivesBothCarsCountsMeterShowsClockQuestsAndIntro()
     {
         StartRun();
         Assert.Equal(1, PlayerPrefs.GetInt("PlayCount"));
@@ -98,7 +98,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J3_EachPressSwapsThatCarsLaneAndHoldsIt()
+    public void EachPressSwapsThatCarsLaneAndHoldsIt()
     {
         StartRun();
         Wait(1);
@@ -116,7 +116,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J4_TrafficKeepsComingFromPoolsMovesChangesLanesAndStepsUp()
+    public void TrafficKeepsComingFromPoolsMovesChangesLanesAndStepsUp()
     {
         Launch(84);
         StartRun();
@@ -139,7 +139,7 @@ public class RunTests : GameTest
     [Fact]
     public void DifficultyRule_RatesStepUpAt1111And2222()
     {
-        // The run of J8's seed, which passes 2222 m with its one continue.
+        // The run of the new-best test's seed, which passes 2222 m with its one continue.
         PlayerPrefs.SetInt("Top0", 150);
         Launch(112);
         StartRun();
@@ -159,7 +159,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J5_CrashShowsResultAndSavesTopAndCoins()
+    public void CrashShowsResultAndSavesTopAndCoins()
     {
         StartRun();
         Until(() => Pc.isDead);
@@ -176,7 +176,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J6_CollectedCanGoesAndComesBackMissedCanEndsOutOfGas()
+    public void CollectedCanGoesAndComesBackMissedCanEndsOutOfGas()
     {
         StartRun();
         var can = Bg.R_GasCan;
@@ -196,7 +196,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J7_CoinsBoxAndNitroPickups()
+    public void CoinsBoxAndNitroPickups()
     {
         Launch(84);
         StartRun();
@@ -218,7 +218,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J29_CameraTweensToRoadViewFollowsAndShakesOnCrash()
+    public void CameraTweensToRoadViewFollowsAndShakesOnCrash()
     {
         Assert.Equal(new Vector3(-40, 12, 18), Cam.position);
         StartRun();
@@ -253,7 +253,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void J30_RoadsideMilestonesTopMarkerAndEffects()
+    public void RoadsideMilestonesTopMarkerAndEffects()
     {
         PlayerPrefs.SetInt("Top0", 500);
         Launch(84);
@@ -272,9 +272,9 @@ public class RunTests : GameTest
         Assert.Equal("1111m", Obj("MileSign").GetComponent<TMPro.TextMeshPro>().text);
         Assert.Equal(1111, Obj("MileStone").transform.position.x);
         DriveTo(600);
-        var side = Obj("SideWay").GetComponentsInChildren<Destroy>(false).Select(d => d.transform.position.x).ToList();
-        Assert.Contains(side, x => x > Metres - 17);
-        Assert.All(side, x => Assert.True(x > Metres - 260));
+        var roadsideX = Obj("SideWay").GetComponentsInChildren<Destroy>(false).Select(d => d.transform.position.x).ToList();
+        Assert.Contains(roadsideX, x => x > Metres - 17);
+        Assert.All(roadsideX, x => Assert.True(x > Metres - 260));
     }
 
     [Fact]
@@ -303,7 +303,7 @@ public class RunTests : GameTest
         Wait(0.1f);
         Assert.All(cans, c => Assert.False(c.activeSelf));
         Assert.Equal(2, Host.Objects.Count(o => o.name == "BlowFX(Clone)"));
-        for (int i = 0; i < 150; i++) { Autopilot.Drive(1f / 60); Watch(); check(); }
+        for (int i = 0; i < 150; i++) { Autopilot.Drive(Host.FrameTime); Watch(); check(); }
         Assert.True(refills >= 4 && dashSpawns >= 2, refills + " " + dashSpawns);
         Assert.DoesNotContain(Host.Objects, o => o.name == "BlowFX(Clone)");
     }

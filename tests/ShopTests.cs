@@ -9,7 +9,7 @@ using Xunit;
 public class ShopTests : GameTest
 {
     // A returning player's save, then the program started on it and the waiting scene gone.
-    void Save(params (string key, int value)[] prefs)
+    void LaunchOnSave(params (string key, int value)[] prefs)
     {
         foreach (var (k, v) in prefs) PlayerPrefs.SetInt(k, v);
         Launch();
@@ -20,11 +20,10 @@ public class ShopTests : GameTest
 
     static bool AnyShown(string prefix) => Host.Objects.Any(o => o.name.StartsWith(prefix) && o.activeInHierarchy);
 
-    // The store stand-in answers unpaid; this one, for tests only, pays every purchase.
     [Fact]
-    public void J13_ModeSelectorShowsModesAndSelectSetsUpDarkMode()
+    public void ModeSelectorShowsModesAndSelectSetsUpDarkMode()
     {
-        Save(("Top0", 2500), ("Top1", 3400), ("ModeCount1", 4));
+        LaunchOnSave(("Top0", 2500), ("Top1", 3400), ("ModeCount1", 4));
         Press("GameModeSelector.Active");
         Assert.True(Shown("ModeSelector"));
         Assert.False(Shown("MainMenu"));
@@ -47,7 +46,7 @@ public class ShopTests : GameTest
     [Fact]
     public void Modes_OutOfEnergyOpensSelectorBouncesBuyThenUnlockBy100Coins()
     {
-        Save(("Top0", 2500), ("Mode", 1), ("ModeCount1", 15), ("Coin", 99));
+        LaunchOnSave(("Top0", 2500), ("Mode", 1), ("ModeCount1", 15), ("Coin", 99));
         Assert.StartsWith("Out Of Energy", Dialog);
         Press("MessageDialog.Close");
         Wait(0.1f);
@@ -77,7 +76,7 @@ public class ShopTests : GameTest
     [Fact]
     public void Modes_SpentModeBouncesBuyButtonUntilAdUnlocks()
     {
-        Save(("Top0", 2500), ("ModeCount1", 15));
+        LaunchOnSave(("Top0", 2500), ("ModeCount1", 15));
         Press("GameModeSelector.Active");
         Press("ScrollSnapRect.NextScreen");
         Wait(0.1f);
@@ -106,9 +105,9 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J15_BuyACarWithSwipeAndSelectForTheNextRun()
+    public void BuyACarWithSwipeAndSelectForTheNextRun()
     {
-        Save(("Coin", 200));
+        LaunchOnSave(("Coin", 200));
         Press("ChooseCar.Init");
         Assert.True(Shown("CarsScreen"));
         Wait(0.6f);
@@ -124,7 +123,7 @@ public class ShopTests : GameTest
         Press("ChooseCar.Select");
         Assert.False(Shown("CarsScreen"));
         Assert.Equal("0", Text("MenuCoin"));
-        Save();
+        LaunchOnSave();
         var cars = Find<ChooseCar>().L_cars;
         Assert.Equal("", Text("CarPrice"));
         Press("MenuController.StartGame");
@@ -135,7 +134,7 @@ public class ShopTests : GameTest
     [Fact]
     public void Cars_TooFewCoinsOnlySoundAndBrowsingClampsAtBothEnds()
     {
-        Save(("Coin", 199));
+        LaunchOnSave(("Coin", 199));
         var cars = Find<ChooseCar>().L_cars;
         Press("ChooseCar.Init");
         Press("ChooseCar.Previous");
@@ -154,9 +153,9 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J16_BuyAMapAndSelectItForMenuAndRoadside()
+    public void BuyAMapAndSelectItForMenuAndRoadside()
     {
-        Save(("Coin", 1000));
+        LaunchOnSave(("Coin", 1000));
         Press("MapSelector.Open");
         Assert.True(Shown("MapPanel"));
         Assert.Equal("1000<size=37><sprite=0>", Text("MapPrice2"));
@@ -170,7 +169,7 @@ public class ShopTests : GameTest
         Assert.False(Shown("MapPanel"));
         Assert.True(Shown("DesertScene") && !Shown("ForestScene"));
         Assert.True(AnyShown("DesertBlock") && !AnyShown("ForestBlock"));
-        Save();
+        LaunchOnSave();
         Assert.True(Shown("DesertScene"));
         Assert.Equal("Play Now", Text("MapPrice2"));
     }
@@ -178,7 +177,7 @@ public class ShopTests : GameTest
     [Fact]
     public void Maps_PurchaseBelow1000CoinsRefused()
     {
-        Save(("Coin", 999));
+        LaunchOnSave(("Coin", 999));
         Press("MapSelector.Open");
         Press("MapSelector.Purchase 3");
         Assert.Equal("Not enough coin", Dialog);
@@ -188,7 +187,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J17_DailyFreeRewardAndTimedGiftsAddCoins()
+    public void DailyFreeRewardAndTimedGiftsAddCoins()
     {
         Wait(1.5f);
         Assert.True(Shown("GiftPanel"));
@@ -211,7 +210,7 @@ public class ShopTests : GameTest
         Wait(3);
         Assert.Equal(500, PlayerPrefs.GetInt("Coin"));
         PlayerPrefs.SetString("Time", DateTime.Now.AddMinutes(-61).ToBinary().ToString());
-        Save();
+        LaunchOnSave();
         Assert.True(Shown("GiftPanel"));
         Press("GiftAnimation.Get");
         Wait(3);
@@ -219,7 +218,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J19_StoreAnswersUnpaidAndNothingIsGranted()
+    public void StoreAnswersUnpaidAndNothingIsGranted()
     {
         Wait(1.5f);
         Press("Store.Active");
@@ -262,7 +261,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J20_InviteAndShareRewardCoins()
+    public void InviteAndShareRewardCoins()
     {
         Wait(1.5f);
         Press("Extension.Invite");
@@ -302,21 +301,21 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J21_RatePanelOnceAfterTenPlaysAndRateOpensStorePage()
+    public void RatePanelOnceAfterTenPlaysAndRateOpensStorePage()
     {
-        Save(("PlayCount", 10));
+        LaunchOnSave(("PlayCount", 10));
         Assert.True(Shown("RatePanel"));
         Press("Extension.RateGame");
         Assert.Contains(Host.Log, l => l.StartsWith("OpenURL: https://play.google.com/store/apps/details?id="));
         Host.PressKey("escape");
         Wait(0.1f);
         Assert.False(Shown("RatePanel"));
-        Save();
+        LaunchOnSave();
         Assert.False(Shown("RatePanel"));
     }
 
     [Fact]
-    public void J22_EscapeClosesPanelThenAsksToQuitAndCancelHides()
+    public void EscapeClosesPanelThenAsksToQuitAndCancelHides()
     {
         Wait(1.5f);
         Press("MapSelector.Open");
@@ -354,10 +353,10 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void J23_MessageShowsAndClosesAndCoinPanelSlidesInAndOut()
+    public void MessageShowsAndClosesAndCoinPanelSlidesInAndOut()
     {
-        Save();
-        Save();
+        LaunchOnSave();
+        LaunchOnSave();
         Assert.Equal("You can change graphics in Settings ", Dialog);
         Assert.Equal(37, Obj("DialogText").GetComponent<TMPro.TMP_Text>().fontSize);
         Press("MessageDialog.Close");
