@@ -90,14 +90,14 @@ public static class Program
             return;
         }
         string[] parts = call.Split(' ', 2);
-        string[] name = parts[0].Split('.');
+        string[] typeAndMethod = parts[0].Split('.');
         Type type = new[] { typeof(GameController).Assembly, typeof(UnityEngine.Object).Assembly }
-            .Select(a => a.GetType(name[0])).First(t => t != null);
+            .Select(a => a.GetType(typeAndMethod[0])).First(t => t != null);
         var component = Host.FindAll(type).First();
         int argCount = parts.Length > 1 ? 1 : 0;
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .First(m => m.Name == name[1] && m.GetParameters().Length == argCount);
-        object[] args = argCount == 0 ? null : new[] { Convert(parts[1], method.GetParameters()[0].ParameterType) };
+            .First(m => m.Name == typeAndMethod[1] && m.GetParameters().Length == argCount);
+        object[] args = argCount == 0 ? null : new[] { ParseArgument(parts[1], method.GetParameters()[0].ParameterType) };
         try
         {
             method.Invoke(component, args);
@@ -108,7 +108,7 @@ public static class Program
         }
     }
 
-    static object Convert(string value, Type type)
+    static object ParseArgument(string value, Type type)
     {
         if (type == typeof(string)) return value;
         if (type == typeof(bool)) return bool.Parse(value);

@@ -68,28 +68,28 @@ public class TweenScale : UITweener
 // Fades the colours of an object's materials to an alpha over a time.
 public class iTween : MonoBehaviour
 {
-    float target, time, elapsed;
+    float targetAlpha, duration, elapsed;
     Renderer[] renderers;
-    float[] start;
+    float[] startAlphas;
 
     public static void FadeTo(GameObject target, float alpha, float time)
     {
-        var t = target.AddComponent<iTween>();
-        t.target = alpha;
-        t.time = time;
-        t.renderers = target.GetComponentsInChildren<Renderer>();
-        t.start = System.Array.ConvertAll(t.renderers, r => r.material == null ? 1f : r.material.color.a);
+        var fade = target.AddComponent<iTween>();
+        fade.targetAlpha = alpha;
+        fade.duration = time;
+        fade.renderers = target.GetComponentsInChildren<Renderer>();
+        fade.startAlphas = System.Array.ConvertAll(fade.renderers, r => r.material == null ? 1f : r.material.color.a);
     }
 
     void Update()
     {
         elapsed += Time.deltaTime;
-        float f = time <= 0f ? 1f : Mathf.Clamp01(elapsed / time);
+        float f = duration <= 0f ? 1f : Mathf.Clamp01(elapsed / duration);
         for (int i = 0; i < renderers.Length; i++)
             if (renderers[i].material != null)
             {
                 var c = renderers[i].material.color;
-                renderers[i].material.color = new Color(c.r, c.g, c.b, Mathf.Lerp(start[i], target, f));
+                renderers[i].material.color = new Color(c.r, c.g, c.b, Mathf.Lerp(startAlphas[i], targetAlpha, f));
             }
         if (f >= 1f) Destroy(this);
     }

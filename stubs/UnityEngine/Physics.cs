@@ -132,10 +132,10 @@ namespace UnityEngine
                 if (rb.moveTo is Vector3 p) { rb.transform.position = p; rb.moveTo = null; }
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
-                var c = rb.constraints;
-                if ((c & RigidbodyConstraints.FreezePositionX) != 0) rb.velocity.x = 0;
-                if ((c & RigidbodyConstraints.FreezePositionY) != 0) rb.velocity.y = 0;
-                if ((c & RigidbodyConstraints.FreezePositionZ) != 0) rb.velocity.z = 0;
+                var frozen = rb.constraints;
+                if ((frozen & RigidbodyConstraints.FreezePositionX) != 0) rb.velocity.x = 0;
+                if ((frozen & RigidbodyConstraints.FreezePositionY) != 0) rb.velocity.y = 0;
+                if ((frozen & RigidbodyConstraints.FreezePositionZ) != 0) rb.velocity.z = 0;
                 rb.transform.position += rb.velocity * dt;
             }
 
@@ -199,13 +199,13 @@ namespace UnityEngine
         {
             float[] push = { bmax.x - amin.x, amax.x - bmin.x, bmax.y - amin.y, amax.y - bmin.y, bmax.z - amin.z, amax.z - bmin.z };
             if (push.Any(p => p <= 0)) return;
-            int k = Array.IndexOf(push, push.Min());
-            float d = k % 2 == 0 ? push[k] : -push[k];
-            Vector3 move = k < 2 ? new Vector3(d, 0, 0) : k < 4 ? new Vector3(0, d, 0) : new Vector3(0, 0, d);
+            int face = Array.IndexOf(push, push.Min());
+            float depth = face % 2 == 0 ? push[face] : -push[face];
+            Vector3 move = face < 2 ? new Vector3(depth, 0, 0) : face < 4 ? new Vector3(0, depth, 0) : new Vector3(0, 0, depth);
             rb.transform.position += move;
-            if (k < 2 && rb.velocity.x * d < 0) rb.velocity.x = 0;
-            else if (k >= 2 && k < 4 && rb.velocity.y * d < 0) rb.velocity.y = 0;
-            else if (k >= 4 && rb.velocity.z * d < 0) rb.velocity.z = 0;
+            if (face < 2 && rb.velocity.x * depth < 0) rb.velocity.x = 0;
+            else if (face >= 2 && face < 4 && rb.velocity.y * depth < 0) rb.velocity.y = 0;
+            else if (face >= 4 && rb.velocity.z * depth < 0) rb.velocity.z = 0;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)

@@ -9,9 +9,9 @@ namespace UnityEngine
     {
         private Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
-        private Vector3 lp;
-        private Quaternion lr = Quaternion.identity;
-        private Vector3 ls = Vector3.one;
+        private Vector3 _localPosition;
+        private Quaternion _localRotation = Quaternion.identity;
+        private Vector3 _localScale = Vector3.one;
 
         public Transform parent { get => _parent; set => SetParent(value); }
         public int childCount => children.Count;
@@ -34,32 +34,32 @@ namespace UnityEngine
                 position = pos;
                 rotation = rot;
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                ls = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             World.ActivationChanged(gameObject, was);
         }
 
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-        public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
-        public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
+        public Vector3 localScale { get => _localScale; set => _localScale = value; }
+        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
-        public Vector3 lossyScale => _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls);
+        public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Quaternion rotation
         {
-            get => _parent == null ? lr : _parent.rotation * lr;
-            set => lr = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+            get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+            set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
-            get => _parent == null ? lp : _parent.TransformPoint(lp);
-            set => lp = _parent == null ? value : _parent.InverseTransformPoint(value);
+            get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
+            set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
         }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
