@@ -62,7 +62,7 @@ public class DashBoard : MonoBehaviour
 		
 		last = i + 1;
 
-		int choice = 0;
+		int board = 0;
 		int pos = 0;
 
 		pos = Random.Range(200, distance - 150);
@@ -71,15 +71,15 @@ public class DashBoard : MonoBehaviour
 		holderTransform.localPosition = new Vector3(i * distance + pos, 1.05f, 0);		
 		
 		do{
-			choice = Random.Range(0, boards.Length);
+			board = Random.Range(0, boards.Length);
 			
-			if(choice != 3){
+			if(board != 3){
 				this.choice = "Nitro";
 			}
 			else if(lastChoice.Equals("Slow")){
 				this.choice = "Nitro";
 				
-				choice = Random.Range(0, 3);
+				board = Random.Range(0, 3);
 			}
 			else {
 				this.choice = "Slow";
@@ -97,11 +97,11 @@ public class DashBoard : MonoBehaviour
 		
 		lastPos = pos;
 		
-		boards[choice].active = true;
+		boards[board].active = true;
 		
-		StartCoroutine(Deactive(choice));
+		StartCoroutine(Deactive(board));
 		
-		if(choice != 3){
+		if(board != 3){
 			lastChoice = "Nitro";
 		} else {
 			lastChoice = "Slow";
